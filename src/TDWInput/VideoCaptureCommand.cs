@@ -1,0 +1,6 @@
+namespace TDWInput
+{
+    public abstract class VideoCaptureCommand : Command
+    {
+    }
+}
