@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using FBOutput;
-using FlatBuffers;
+using Google.FlatBuffers;
 using TDW;
 using UnityEngine;
 using NetMQ;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using FBOutput;
-using FlatBuffers;
+using Google.FlatBuffers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using NetMQ;

@@ -3,7 +3,7 @@
 // </auto-generated>
 
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace FBOutput
 {
@@ -16,7 +16,7 @@ public struct AudioSources : IFlatbufferObject
   public static AudioSources GetRootAsAudioSources(ByteBuffer _bb) { return GetRootAsAudioSources(_bb, new AudioSources()); }
   public static AudioSources GetRootAsAudioSources(ByteBuffer _bb, AudioSources obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
   public static bool AudioSourcesBufferHasIdentifier(ByteBuffer _bb) { return Table.__has_identifier(_bb, "audi"); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public AudioSources __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// The unique IDs and playing states of the audio sources
@@ -34,13 +34,13 @@ public struct AudioSources : IFlatbufferObject
   public static Offset<FBOutput.AudioSources> CreateAudioSources(FlatBufferBuilder builder,
       VectorOffset objectsOffset = default(VectorOffset),
       VectorOffset samplesOffset = default(VectorOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     AudioSources.AddSamples(builder, samplesOffset);
     AudioSources.AddObjects(builder, objectsOffset);
     return AudioSources.EndAudioSources(builder);
   }
 
-  public static void StartAudioSources(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartAudioSources(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddObjects(FlatBufferBuilder builder, VectorOffset objectsOffset) { builder.AddOffset(0, objectsOffset.Value, 0); }
   public static void StartObjectsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(8, numElems, 4); }
   public static void AddSamples(FlatBufferBuilder builder, VectorOffset samplesOffset) { builder.AddOffset(1, samplesOffset.Value, 0); }
@@ -48,7 +48,7 @@ public struct AudioSources : IFlatbufferObject
   public static VectorOffset CreateSamplesVectorBlock(FlatBufferBuilder builder, float[] data) { builder.StartVector(4, data.Length, 4); builder.Add(data); return builder.EndVector(); }
   public static void StartSamplesVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<FBOutput.AudioSources> EndAudioSources(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<FBOutput.AudioSources>(o);
   }
   public static void FinishAudioSourcesBuffer(FlatBufferBuilder builder, Offset<FBOutput.AudioSources> offset) { builder.Finish(offset.Value, "audi"); }

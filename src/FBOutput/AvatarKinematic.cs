@@ -3,7 +3,7 @@
 // </auto-generated>
 
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace FBOutput
 {
@@ -17,7 +17,7 @@ public struct AvatarKinematic : IFlatbufferObject
   public static AvatarKinematic GetRootAsAvatarKinematic(ByteBuffer _bb) { return GetRootAsAvatarKinematic(_bb, new AvatarKinematic()); }
   public static AvatarKinematic GetRootAsAvatarKinematic(ByteBuffer _bb, AvatarKinematic obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
   public static bool AvatarKinematicBufferHasIdentifier(ByteBuffer _bb) { return Table.__has_identifier(_bb, "avki"); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public AvatarKinematic __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// The unique ID of the avatar
@@ -35,13 +35,13 @@ public struct AvatarKinematic : IFlatbufferObject
   /// The forward directional vector of the avatar
   public FBOutput.Vector3? Forward { get { int o = __p.__offset(10); return o != 0 ? (FBOutput.Vector3?)(new FBOutput.Vector3()).__assign(o + __p.bb_pos, __p.bb) : null; } }
 
-  public static void StartAvatarKinematic(FlatBufferBuilder builder) { builder.StartObject(4); }
+  public static void StartAvatarKinematic(FlatBufferBuilder builder) { builder.StartTable(4); }
   public static void AddId(FlatBufferBuilder builder, StringOffset idOffset) { builder.AddOffset(0, idOffset.Value, 0); }
   public static void AddPosition(FlatBufferBuilder builder, Offset<FBOutput.Vector3> positionOffset) { builder.AddStruct(1, positionOffset.Value, 0); }
   public static void AddRotation(FlatBufferBuilder builder, Offset<FBOutput.Quaternion> rotationOffset) { builder.AddStruct(2, rotationOffset.Value, 0); }
   public static void AddForward(FlatBufferBuilder builder, Offset<FBOutput.Vector3> forwardOffset) { builder.AddStruct(3, forwardOffset.Value, 0); }
   public static Offset<FBOutput.AvatarKinematic> EndAvatarKinematic(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<FBOutput.AvatarKinematic>(o);
   }
   public static void FinishAvatarKinematicBuffer(FlatBufferBuilder builder, Offset<FBOutput.AvatarKinematic> offset) { builder.Finish(offset.Value, "avki"); }

@@ -3,7 +3,7 @@
 // </auto-generated>
 
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace FBOutput
 {
@@ -17,7 +17,7 @@ public struct AvatarNonKinematic : IFlatbufferObject
   public static AvatarNonKinematic GetRootAsAvatarNonKinematic(ByteBuffer _bb) { return GetRootAsAvatarNonKinematic(_bb, new AvatarNonKinematic()); }
   public static AvatarNonKinematic GetRootAsAvatarNonKinematic(ByteBuffer _bb, AvatarNonKinematic obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
   public static bool AvatarNonKinematicBufferHasIdentifier(ByteBuffer _bb) { return Table.__has_identifier(_bb, "avnk"); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public AvatarNonKinematic __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// The unique ID of the avatar
@@ -43,7 +43,7 @@ public struct AvatarNonKinematic : IFlatbufferObject
   /// If True, the avatar is sleeping
   public bool Sleeping { get { int o = __p.__offset(18); return o != 0 ? 0!=__p.bb.Get(o + __p.bb_pos) : (bool)false; } }
 
-  public static void StartAvatarNonKinematic(FlatBufferBuilder builder) { builder.StartObject(8); }
+  public static void StartAvatarNonKinematic(FlatBufferBuilder builder) { builder.StartTable(8); }
   public static void AddId(FlatBufferBuilder builder, StringOffset idOffset) { builder.AddOffset(0, idOffset.Value, 0); }
   public static void AddPosition(FlatBufferBuilder builder, Offset<FBOutput.Vector3> positionOffset) { builder.AddStruct(1, positionOffset.Value, 0); }
   public static void AddRotation(FlatBufferBuilder builder, Offset<FBOutput.Quaternion> rotationOffset) { builder.AddStruct(2, rotationOffset.Value, 0); }
@@ -53,7 +53,7 @@ public struct AvatarNonKinematic : IFlatbufferObject
   public static void AddMass(FlatBufferBuilder builder, float mass) { builder.AddFloat(6, mass, 0.0); }
   public static void AddSleeping(FlatBufferBuilder builder, bool sleeping) { builder.AddBool(7, sleeping, false); }
   public static Offset<FBOutput.AvatarNonKinematic> EndAvatarNonKinematic(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<FBOutput.AvatarNonKinematic>(o);
   }
   public static void FinishAvatarNonKinematicBuffer(FlatBufferBuilder builder, Offset<FBOutput.AvatarNonKinematic> offset) { builder.Finish(offset.Value, "avnk"); }

@@ -3,7 +3,7 @@
 // </auto-generated>
 
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 namespace FBOutput
 {
@@ -16,7 +16,7 @@ public struct AvatarSegmentationColor : IFlatbufferObject
   public static AvatarSegmentationColor GetRootAsAvatarSegmentationColor(ByteBuffer _bb) { return GetRootAsAvatarSegmentationColor(_bb, new AvatarSegmentationColor()); }
   public static AvatarSegmentationColor GetRootAsAvatarSegmentationColor(ByteBuffer _bb, AvatarSegmentationColor obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
   public static bool AvatarSegmentationColorBufferHasIdentifier(ByteBuffer _bb) { return Table.__has_identifier(_bb, "avsc"); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public AvatarSegmentationColor __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// The unique ID of the avatar
@@ -29,11 +29,11 @@ public struct AvatarSegmentationColor : IFlatbufferObject
   public byte[] GetIdArray() { return __p.__vector_as_array<byte>(4); }
   public FBOutput.Color? SegmentationColor { get { int o = __p.__offset(6); return o != 0 ? (FBOutput.Color?)(new FBOutput.Color()).__assign(o + __p.bb_pos, __p.bb) : null; } }
 
-  public static void StartAvatarSegmentationColor(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartAvatarSegmentationColor(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddId(FlatBufferBuilder builder, StringOffset idOffset) { builder.AddOffset(0, idOffset.Value, 0); }
   public static void AddSegmentationColor(FlatBufferBuilder builder, Offset<FBOutput.Color> segmentationColorOffset) { builder.AddStruct(1, segmentationColorOffset.Value, 0); }
   public static Offset<FBOutput.AvatarSegmentationColor> EndAvatarSegmentationColor(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<FBOutput.AvatarSegmentationColor>(o);
   }
   public static void FinishAvatarSegmentationColorBuffer(FlatBufferBuilder builder, Offset<FBOutput.AvatarSegmentationColor> offset) { builder.Finish(offset.Value, "avsc"); }

@@ -452,11 +452,11 @@ namespace TDW
 
         /// <summary>Send the current category color dictionary, converted to an NetMQMessage.</summary>
         /// <param name="fbb">The FlatBufferBuilder.</param>
-        public void SendCategories(FlatBuffers.FlatBufferBuilder fbb)
+        public void SendCategories(Google.FlatBuffers.FlatBufferBuilder fbb)
         {
             // FlatBuffers forbids nested object creation. Each name string must be built before
             // StartCategory, while the Color struct is written inline between Start and End.
-            var categories = new FlatBuffers.Offset<FBOutput.Category>[categoryColors.Count];
+            var categories = new Google.FlatBuffers.Offset<FBOutput.Category>[categoryColors.Count];
             int i = 0;
             foreach (string k in categoryColors.Keys)
             {

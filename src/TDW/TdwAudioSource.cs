@@ -1,7 +1,8 @@
 using UnityEngine;
 using NetMQ;
-using FlatBuffers;
+using Google.FlatBuffers;
 using FBOutput;
+using AudioSource = UnityEngine.AudioSource;
 
 namespace TDW
 {

@@ -1,0 +1,38 @@
+// Plain stand-in of the Unity engine: the engine's own record of a scene; scene 0 is the startup scene.
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    internal sealed class SceneRecord
+    {
+        internal static readonly List<SceneRecord> loaded = new List<SceneRecord>();
+        internal static SceneRecord active;
+        private static int nextHandle;
+
+        internal readonly string name;
+        internal readonly int handle;
+        internal bool isLoaded = true;
+
+        internal SceneRecord(string name)
+        {
+            this.name = name;
+            handle = ++nextHandle;
+            loaded.Add(this);
+        }
+
+        static SceneRecord()
+        {
+            Reset();
+        }
+
+        /// <summary>
+        /// Only the startup scene is loaded.
+        /// </summary>
+        internal static void Reset()
+        {
+            foreach (SceneRecord s in loaded) s.isLoaded = false;
+            loaded.Clear();
+            active = new SceneRecord("Startup");
+        }
+    }
+}

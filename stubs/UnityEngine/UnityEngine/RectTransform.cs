@@ -1,0 +1,16 @@
+// Plain stand-in of the Unity engine: RectTransform (the layout values only; nothing is laid out).
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchoredPosition { get; set; }
+
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+    }
+}

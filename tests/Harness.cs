@@ -1,0 +1,142 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using NetMQ;
+using NetMQ.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Plays the controller's part: a ZeroMQ REP socket bound on 127.0.0.1.
+/// </summary>
+public sealed class Controller : IDisposable
+{
+    private readonly ResponseSocket socket = new ResponseSocket();
+    public readonly int port;
+
+    public Controller()
+    {
+        socket.Options.Linger = TimeSpan.Zero;
+        port = socket.BindRandomPort("tcp://127.0.0.1");
+    }
+
+    /// <summary>
+    /// Receives one message, calling pump between tries; fails after 20 s.
+    /// </summary>
+    public NetMQMessage Receive(Action pump = null)
+    {
+        NetMQMessage msg = null;
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!socket.TryReceiveMultipartMessage(TimeSpan.FromMilliseconds(pump == null ? 100 : 1), ref msg))
+        {
+            Assert.True(watch.Elapsed.TotalSeconds < 20, "no message from the program");
+            pump?.Invoke();
+        }
+        return msg;
+    }
+
+    public void Send(string json)
+    {
+        socket.SendFrame(json);
+    }
+
+    public void Dispose()
+    {
+        socket.Dispose();
+    }
+}
+
+/// <summary>
+/// The program in this process: the player's startup objects, frames run by the test, the log captured.
+/// </summary>
+public sealed class World : IDisposable
+{
+    public readonly Controller controller = new Controller();
+    private readonly StringWriter log = new StringWriter();
+    private readonly TextWriter console = Console.Out;
+
+    public World()
+    {
+        Console.SetOut(TextWriter.Synchronized(log));
+        Program.Boot();
+        // The serialized port of the startup scene's NetworkManager points at this test's controller.
+        typeof(Req).GetField("port", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(UnityEngine.Object.FindObjectsOfType<NetworkManager>().Single(), controller.port);
+        Assert.Equal(0, controller.Receive(() => EngineLoop.Frame()).First.BufferSize);
+    }
+
+    public string Log { get { return log.ToString(); } }
+
+    /// <summary>
+    /// Sends a command list and returns the reply.
+    /// </summary>
+    public NetMQMessage Send(string json)
+    {
+        controller.Send(json);
+        return controller.Receive(() => EngineLoop.Frame());
+    }
+
+    /// <summary>
+    /// The controller's socket goes first: it shares this process's NetMQ context, whose cleanup at the
+    /// program's quit waits for every socket.
+    /// </summary>
+    public void Dispose()
+    {
+        controller.Dispose();
+        EngineLoop.Shutdown();
+        Console.SetOut(console);
+    }
+}
+
+/// <summary>
+/// The player started as its own process, as a user starts it, with its log read from its output.
+/// </summary>
+public sealed class PlayerProcess : IDisposable
+{
+    public readonly Controller controller = new Controller();
+    private readonly Process process;
+    private readonly StringBuilder log = new StringBuilder();
+
+    public PlayerProcess()
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet")
+        {
+            WorkingDirectory = AppContext.BaseDirectory,
+            RedirectStandardOutput = true,
+            UseShellExecute = false
+        };
+        info.ArgumentList.Add("Player.dll");
+        info.ArgumentList.Add("-port=" + controller.port);
+        info.ArgumentList.Add("-address=127.0.0.1");
+        process = Process.Start(info);
+        process.OutputDataReceived += (sender, e) =>
+        {
+            lock (log) log.AppendLine(e.Data);
+        };
+        process.BeginOutputReadLine();
+        Assert.Equal(0, controller.Receive().First.BufferSize);
+    }
+
+    public string Log
+    {
+        get { lock (log) return log.ToString(); }
+    }
+
+    public NetMQMessage Send(string json)
+    {
+        controller.Send(json);
+        return controller.Receive();
+    }
+
+    public void Dispose()
+    {
+        process.Kill();
+        process.WaitForExit();
+        controller.Dispose();
+    }
+}
