@@ -1,4 +1,6 @@
+using TDW;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 
 /// <summary>
 /// The start. It does the host's part only: it creates what the engine's first scene would hold, then runs
@@ -14,10 +16,16 @@ public static class Program
     }
 
     /// <summary>
-    /// The startup scene's objects.
+    /// The startup scene's objects: SimulationManager with its post-process volume (a profile holding depth of
+    /// field), and NetworkManager.
     /// </summary>
     public static void Boot()
     {
-        new GameObject("NetworkManager").AddComponent<NetworkManager>();
+        GameObject go = new GameObject("SimulationManager");
+        PostProcessVolume volume = go.AddComponent<PostProcessVolume>();
+        volume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        volume.profile.AddSettings<DepthOfField>();
+        go.AddComponent<SimulationManager>().postProcessVolume = volume;
+        go.AddComponent<NetworkManager>();
     }
 }

@@ -21,6 +21,14 @@ namespace TDW
         public List<ContainerShape> containerShapes = new List<ContainerShape>();
 
         private static readonly string[] BoundsNames = {"top", "bottom", "left", "right", "front", "back", "center"};
+
+        /// <summary>
+        /// Indices into boundsPositions.
+        /// </summary>
+        public static class Points
+        {
+            public const int CENTROID = 6;
+        }
         
         public abstract void ListenForCollisions(bool enter, bool stay, bool exit, int collisionTypes);
 

@@ -11,13 +11,17 @@ namespace UnityEngine.SceneManagement
 
         internal readonly string name;
         internal readonly int handle;
-        internal bool isLoaded = true;
+        internal bool isLoaded;
 
-        internal SceneRecord(string name)
+        /// <summary>
+        /// A record made with load false holds objects outside every scene (the prefabs of assets).
+        /// </summary>
+        internal SceneRecord(string name, bool load = true)
         {
             this.name = name;
             handle = ++nextHandle;
-            loaded.Add(this);
+            isLoaded = load;
+            if (load) loaded.Add(this);
         }
 
         static SceneRecord()

@@ -49,7 +49,7 @@ namespace UnityEngine
                 case WaitForEndOfFrame _:
                     return endOfFrame;
                 case AsyncOperation operation:
-                    return !endOfFrame && operation.isDone;
+                    return !endOfFrame && operation.isDone && waitFrame < EngineLoop.frame;
                 case Coroutine other:
                     return !endOfFrame && other.done;
                 default:

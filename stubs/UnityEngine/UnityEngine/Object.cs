@@ -111,9 +111,10 @@ namespace UnityEngine
         /// </summary>
         private static void CopyFields(object source, object target, Dictionary<Object, Object> map)
         {
-            for (Type t = source.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) &&
-                 t != typeof(Transform) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+            for (Type t = source.GetType(); t != null && t != typeof(Transform) && t != typeof(Component) &&
+                 t != typeof(Object); t = t.BaseType)
             {
+                if (t == typeof(MonoBehaviour)) continue;
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
                                                     BindingFlags.DeclaredOnly))

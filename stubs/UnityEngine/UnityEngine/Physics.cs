@@ -21,6 +21,25 @@ namespace UnityEngine
                 rb.Integrate(step);
             }
         }
+
+        /// <summary>
+        /// The nearest hit on the bounds of the enabled colliders of active objects on the mask's layers.
+        /// </summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            bool found = false;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out RaycastHit hit, maxDistance) &&
+                    (!found || hit.distance < hitInfo.distance))
+                {
+                    hitInfo = hit;
+                    found = true;
+                }
+            }
+            return found;
+        }
     }
 
     public enum ForceMode

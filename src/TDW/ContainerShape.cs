@@ -1,0 +1,9 @@
+namespace TDW
+{
+    /// <summary>
+    /// A container shape of a cached object (CachedObjectBase.containerShapes).
+    /// </summary>
+    public class ContainerShape
+    {
+    }
+}

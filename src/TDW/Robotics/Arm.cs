@@ -1,0 +1,8 @@
+namespace TDW.Robotics
+{
+    public enum Arm
+    {
+        left,
+        right
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+using UnityEngine;
+
+namespace TDWInput
+{
+    /// <summary>
+    /// A command that adds an object made from a cached asset: the asset is loaded once per name, then the
+    /// object is made, initialized and ended. End sets isDone.
+    /// </summary>
+    public abstract class AddObjectCommand<T> : AssetBundleCommand<T> where T : Object
+    {
+        protected T obj;
+
+        protected abstract T Instanitate();
+
+        protected abstract void InitObject();
+
+        protected abstract void End(T obj);
+
+        public override void Do()
+        {
+            TDW.SimulationManager.Instance.StartCoroutine(Add());
+        }
+
+        private IEnumerator Add()
+        {
+            yield return Load(bundle => bundle.LoadAsset<T>(name));
+            obj = Instanitate();
+            InitObject();
+            End(obj);
+        }
+    }
+}
