@@ -63,6 +63,9 @@ public sealed class World : IDisposable
     public World()
     {
         Console.SetOut(TextWriter.Synchronized(log));
+        // A new program: the scene queue that the last one left is empty again.
+        ((System.Collections.Generic.Queue<string>)typeof(TDW.TDWScenesManager).GetField("loadedScenes",
+            BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         Program.Boot();
         // The serialized port of the startup scene's NetworkManager points at this test's controller.
         typeof(Req).GetField("port", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -73,12 +76,20 @@ public sealed class World : IDisposable
     public string Log { get { return log.ToString(); } }
 
     /// <summary>
-    /// Sends a command list and returns the reply.
+    /// Sends a command list and returns the reply; without one, the log goes to the test's output.
     /// </summary>
     public NetMQMessage Send(string json)
     {
         controller.Send(json);
-        return controller.Receive(() => EngineLoop.Frame());
+        try
+        {
+            return controller.Receive(() => EngineLoop.Frame());
+        }
+        catch
+        {
+            console.WriteLine(Log);
+            throw;
+        }
     }
 
     /// <summary>
