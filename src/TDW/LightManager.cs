@@ -46,21 +46,21 @@ namespace TDW
         }
 
         /// <summary>
-        /// Multiplies the light's intensity by the factor.
+        /// Adds the amount to the light's intensity (a factor would be named so, as scale_factor is).
         /// </summary>
         public void AdjustDirectionalLightIntensityBy(int index, float intensity)
         {
-            directionalLights[index].intensity *= intensity;
+            directionalLights[index].intensity += intensity;
         }
 
         /// <summary>
-        /// Multiplies every point light's intensity by the factor.
+        /// Adds the amount to every point light's intensity.
         /// </summary>
         public void AdjustPointLightsIntensityBy(float intensity)
         {
             foreach (Light light in pointLights)
             {
-                light.intensity *= intensity;
+                light.intensity += intensity;
             }
         }
 

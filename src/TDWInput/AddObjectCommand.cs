@@ -5,7 +5,7 @@ namespace TDWInput
 {
     /// <summary>
     /// A command that adds an object made from a cached asset: the asset is loaded once per name, then the
-    /// object is made, initialized and ended. End sets isDone.
+    /// object is made, initialized and ended. End sets isDone, also when there is no object.
     /// </summary>
     public abstract class AddObjectCommand<T> : AssetBundleCommand<T> where T : Object
     {
@@ -25,8 +25,12 @@ namespace TDWInput
         private IEnumerator Add()
         {
             yield return Load(bundle => bundle.LoadAsset<T>(name));
-            obj = Instanitate();
-            InitObject();
+            // A bundle that gives no object leaves obj null for End to report.
+            if (cache.TryGetValue(name, out CachedAsset asset) && asset.obj != null)
+            {
+                obj = Instanitate();
+                InitObject();
+            }
             End(obj);
         }
     }

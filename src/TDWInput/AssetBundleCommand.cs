@@ -42,7 +42,8 @@ namespace TDWInput
 
         /// <summary>
         /// Unless name is cached: loads the bundle at url, reading a local file at once or waiting for the
-        /// download, and caches the asset that getAsset takes from it.
+        /// download, and caches the asset that getAsset takes from it (null if the bundle has none). A bundle
+        /// that can't be opened is not cached.
         /// </summary>
         protected IEnumerator Load(Func<AssetBundle, T> getAsset)
         {
@@ -65,7 +66,10 @@ namespace TDWInput
                 }
                 bundle = AssetBundle.LoadFromMemory(download.Result);
             }
-            cache[name] = new CachedAsset { bundle = bundle, obj = getAsset(bundle) };
+            if (bundle != null)
+            {
+                cache[name] = new CachedAsset { bundle = bundle, obj = getAsset(bundle) };
+            }
         }
     }
 }

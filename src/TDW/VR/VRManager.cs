@@ -13,21 +13,20 @@ namespace TDW.VR
         public VRRig activeVRRig;
 
         /// <summary>
-        /// Adds the rig of this type and initializes it one frame later, when its components have started.
-        /// If syncTimestepWithVr, the physics step becomes one frame of the headset; every rig type
-        /// interacts with physics objects. Without a headset the refresh rate is 0 and the step is kept.
+        /// Adds the rig of this type (prefab Resources/VR/ + type) and initializes it. If syncTimestepWithVr, the
+        /// physics step becomes one frame of the headset: every rig type here is a hand rig that works with
+        /// physics objects (CreateVrRig: all but the non-physics interior and exterior modes).
         /// </summary>
         public IEnumerator CreateRig(VrRigType type, bool syncTimestepWithVr)
         {
             VRRig rig = Instantiate(Resources.Load<GameObject>("VR/" + type)).GetComponent<VRRig>();
-            yield return null;
             rig.Init();
             activeVRRig = rig;
-            float refreshRate = XRDevice.refreshRate;
-            if (syncTimestepWithVr && refreshRate > 0)
+            if (syncTimestepWithVr)
             {
-                Time.fixedDeltaTime = 1f / refreshRate;
+                Time.fixedDeltaTime = 1f / XRDevice.refreshRate;
             }
+            yield break;
         }
 
         public void DestroyRig()

@@ -1,11 +1,11 @@
 namespace TDW.VR
 {
     /// <summary>
-    /// The VR rigs, one for each rig class. The rig's prefab is Resources/VR/ + the member's name.
+    /// The VR rigs, one member for each rig class, named after it. The rig's prefab is Resources/VR/ + the member's name.
     /// </summary>
     public enum VrRigType
     {
-        oculus_leap_motion,
-        oculus_leap_motion_phys_hands
+        OculusLeapMotionRig,
+        OculusLeapMotionRigPhysHands
     }
 }

@@ -9,8 +9,9 @@ namespace UnityEngine.XR
     public static class XRDevice
     {
         /// <summary>
-        /// There is no headset, so its refresh rate is 0.
+        /// No headset is attached: the stand-in device reports a plain fixed rate of 90 Hz, a common headset
+        /// display rate, so that a rig can sync the physics time step with it.
         /// </summary>
-        public static float refreshRate { get { return 0f; } }
+        public static float refreshRate { get { return 90f; } }
     }
 }

@@ -33,7 +33,7 @@ namespace UnityEngine
 
         public int cullingMask { get; set; } = -1;
 
-        public StereoTargetEyeMask stereoTargetEye { get; set; }
+        public StereoTargetEyeMask stereoTargetEye { get; set; } = StereoTargetEyeMask.Both;
 
         /// <summary>
         /// The camera renders to the screen, so its size in pixels is the screen's.
@@ -82,6 +82,7 @@ namespace UnityEngine
 
     public enum StereoTargetEyeMask
     {
-        None = 0
+        None = 0,
+        Both = 3
     }
 }

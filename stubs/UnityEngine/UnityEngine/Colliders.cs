@@ -8,10 +8,13 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
+        public bool isTrigger { get; set; }
+
         public PhysicMaterial sharedMaterial { get; set; }
 
         /// <summary>
-        /// As in the engine, the first read gives this collider its own copy of the shared material.
+        /// As in the engine, the first read gives this collider its own copy of the shared material; a material
+        /// set here is this collider's own (the last collider it is set on owns it).
         /// </summary>
         public PhysicMaterial material
         {
@@ -26,7 +29,11 @@ namespace UnityEngine
                 }
                 return sharedMaterial;
             }
-            set { sharedMaterial = value; }
+            set
+            {
+                sharedMaterial = value;
+                if (value != null) value.owner = this;
+            }
         }
 
         public Bounds bounds { get { return WorldBounds(); } }

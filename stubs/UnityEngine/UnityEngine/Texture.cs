@@ -36,6 +36,14 @@ namespace UnityEngine
         public void Apply()
         {
         }
+
+        /// <summary>
+        /// The pixel bytes as kept (the layout of an RGBA32 texture).
+        /// </summary>
+        public byte[] GetRawTextureData()
+        {
+            return pixels;
+        }
     }
 
     public enum TextureFormat
