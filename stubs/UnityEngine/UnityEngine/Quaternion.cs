@@ -128,9 +128,6 @@ namespace UnityEngine
             return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
         }
 
-        /// <summary>Spherical interpolation along the shortest arc, t clamped to 0..1.</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
         /// <summary>Rotates from towards to by at most maxDegreesDelta degrees, never past it.</summary>
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {

@@ -1,11 +1,9 @@
 // Plain stand-in of the Unity engine type UnityEngine.Rect.
-using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     /// <summary>A 2D rectangle given by its corner (x, y) and its width and height.</summary>
-    public struct Rect : IEquatable<Rect>
+    public struct Rect
     {
         private float m_XMin;
         private float m_YMin;
@@ -19,8 +17,6 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
         }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
         public float x
         {
@@ -45,28 +41,5 @@ namespace UnityEngine
             get => m_Height;
             set => m_Height = value;
         }
-
-        public Vector2 position => new Vector2(m_XMin, m_YMin);
-        public Vector2 size => new Vector2(m_Width, m_Height);
-        public Vector2 center => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
-        public float xMin => Math.Min(m_XMin, m_XMin + m_Width);
-        public float xMax => Math.Max(m_XMin, m_XMin + m_Width);
-        public float yMin => Math.Min(m_YMin, m_YMin + m_Height);
-        public float yMax => Math.Max(m_YMin, m_YMin + m_Height);
-
-        /// <summary>True if the point is inside (max edges excluded).</summary>
-        public bool Contains(Vector2 point) =>
-            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public static bool operator ==(Rect lhs, Rect rhs) => lhs.Equals(rhs);
-        public static bool operator !=(Rect lhs, Rect rhs) => !lhs.Equals(rhs);
-
-        public bool Equals(Rect other) =>
-            m_XMin.Equals(other.m_XMin) && m_YMin.Equals(other.m_YMin) && m_Width.Equals(other.m_Width) && m_Height.Equals(other.m_Height);
-        public override bool Equals(object other) => other is Rect r && Equals(r);
-        public override int GetHashCode() => HashCode.Combine(m_XMin, m_YMin, m_Width, m_Height);
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", m_XMin, m_YMin, m_Width, m_Height);
     }
 }
