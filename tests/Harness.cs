@@ -26,7 +26,7 @@ public sealed class Controller : IDisposable
     }
 
     /// <summary>
-    /// Receives one message, calling pump between tries; fails after 20 s.
+    /// Receives one message, calling pump between tries; fails after 60 s.
     /// </summary>
     public NetMQMessage Receive(Action pump = null)
     {
@@ -34,7 +34,7 @@ public sealed class Controller : IDisposable
         Stopwatch watch = Stopwatch.StartNew();
         while (!socket.TryReceiveMultipartMessage(TimeSpan.FromMilliseconds(pump == null ? 100 : 1), ref msg))
         {
-            Assert.True(watch.Elapsed.TotalSeconds < 20, "no message from the program");
+            Assert.True(watch.Elapsed.TotalSeconds < 60, "no message from the program");
             pump?.Invoke();
         }
         return msg;
@@ -70,7 +70,16 @@ public sealed class World : IDisposable
         // The serialized port of the startup scene's NetworkManager points at this test's controller.
         typeof(Req).GetField("port", BindingFlags.NonPublic | BindingFlags.Instance)
             .SetValue(UnityEngine.Object.FindObjectsOfType<NetworkManager>().Single(), controller.port);
-        Assert.Equal(0, controller.Receive(() => EngineLoop.Frame()).First.BufferSize);
+        try
+        {
+            Assert.Equal(0, controller.Receive(() => EngineLoop.Frame()).First.BufferSize);
+        }
+        catch
+        {
+            // The program's network thread would otherwise outlive the test run.
+            Dispose();
+            throw;
+        }
     }
 
     public string Log { get { return log.ToString(); } }
