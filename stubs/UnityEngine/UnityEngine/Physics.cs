@@ -91,14 +91,8 @@ namespace UnityEngine
         /// </summary>
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
         {
-            sleeping = false;
-            switch (mode)
-            {
-                case ForceMode.Force: force += f; break;
-                case ForceMode.Acceleration: force += f * mass; break;
-                case ForceMode.Impulse: velocity += f / mass; break;
-                case ForceMode.VelocityChange: velocity += f; break;
-            }
+            force += Split(f, mode, out Vector3 change);
+            velocity += change;
         }
 
         /// <summary>
@@ -112,14 +106,19 @@ namespace UnityEngine
 
         public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force)
         {
+            torque += Split(t, mode, out Vector3 change);
+            angularVelocity += change;
+        }
+
+        /// <summary>
+        /// Wakes the body and splits v by mode: what acts over the next step (returned) and the change of
+        /// velocity at once.
+        /// </summary>
+        private Vector3 Split(Vector3 v, ForceMode mode, out Vector3 change)
+        {
             sleeping = false;
-            switch (mode)
-            {
-                case ForceMode.Force: torque += t; break;
-                case ForceMode.Acceleration: torque += t * mass; break;
-                case ForceMode.Impulse: angularVelocity += t / mass; break;
-                case ForceMode.VelocityChange: angularVelocity += t; break;
-            }
+            change = mode == ForceMode.Impulse ? v / mass : mode == ForceMode.VelocityChange ? v : Vector3.zero;
+            return mode == ForceMode.Force ? v : mode == ForceMode.Acceleration ? v * mass : Vector3.zero;
         }
 
         public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force)
