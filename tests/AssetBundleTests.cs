@@ -37,9 +37,7 @@ public class AssetBundleTests : IDisposable
 
     private static World InScene(string scene = "ProcGenScene")
     {
-        World world = new World();
-        world.Send("[{\"$type\": \"load_scene\", \"scene_name\": \"" + scene + "\"}]");
-        return world;
+        return new World("[{\"$type\": \"load_scene\", \"scene_name\": \"" + scene + "\"}]");
     }
 
     private static void Add(World world, string type, string name, string url, string more = "")

@@ -16,10 +16,8 @@ public class AudioTests
     /// </summary>
     private static World WithAvatar(string commands = "")
     {
-        World world = new World();
-        world.Send("[{\"$type\": \"load_scene\", \"scene_name\": \"ProcGenScene\"}, " + commands +
-                   "{\"$type\": \"create_avatar\", \"type\": \"A_Img_Caps_Kinematic\", \"id\": \"a\"}]");
-        return world;
+        return new World("[{\"$type\": \"load_scene\", \"scene_name\": \"ProcGenScene\"}, " + commands +
+                         "{\"$type\": \"create_avatar\", \"type\": \"A_Img_Caps_Kinematic\", \"id\": \"a\"}]");
     }
 
     private static void Near(Vector3 expected, Vector3 actual)

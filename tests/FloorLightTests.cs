@@ -13,9 +13,7 @@ public class FloorLightTests
 
     private static World Load(string scene)
     {
-        World world = new World();
-        world.Send("[{\"$type\": \"load_scene\", \"scene_name\": \"" + scene + "\"}]");
-        return world;
+        return new World("[{\"$type\": \"load_scene\", \"scene_name\": \"" + scene + "\"}]");
     }
 
     private static Light Light(string name)

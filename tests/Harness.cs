@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using NetMQ;
 using NetMQ.Sockets;
 using UnityEngine;
@@ -60,7 +61,10 @@ public sealed class World : IDisposable
     private readonly StringWriter log = new StringWriter();
     private readonly TextWriter console = Console.Out;
 
-    public World()
+    /// <summary>
+    /// The first command list, if given, is sent here, so that a World whose start fails is shut down.
+    /// </summary>
+    public World(string commands = null)
     {
         Console.SetOut(TextWriter.Synchronized(log));
         // A new program: the scene queue that the last one left is empty again.
@@ -73,6 +77,7 @@ public sealed class World : IDisposable
         try
         {
             Assert.Equal(0, controller.Receive(() => EngineLoop.Frame()).First.BufferSize);
+            if (commands != null) Send(commands);
         }
         catch
         {
@@ -133,18 +138,40 @@ public sealed class PlayerProcess : IDisposable
         info.ArgumentList.Add("Player.dll");
         info.ArgumentList.Add("-port=" + controller.port);
         info.ArgumentList.Add("-address=127.0.0.1");
-        process = Process.Start(info);
-        process.OutputDataReceived += (sender, e) =>
+        try
         {
-            lock (log) log.AppendLine(e.Data);
-        };
-        process.BeginOutputReadLine();
-        Assert.Equal(0, controller.Receive().First.BufferSize);
+            process = Process.Start(info);
+            process.OutputDataReceived += (sender, e) =>
+            {
+                lock (log) log.AppendLine(e.Data);
+            };
+            process.BeginOutputReadLine();
+            Assert.Equal(0, controller.Receive().First.BufferSize);
+        }
+        catch
+        {
+            // A controller socket left open would block the quit of every later in-process program.
+            Dispose();
+            throw;
+        }
     }
 
     public string Log
     {
         get { lock (log) return log.ToString(); }
+    }
+
+    /// <summary>
+    /// The output is read on another thread and may come after the reply: waits up to 30 s for the text.
+    /// </summary>
+    public void AssertLogged(string text)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!Log.Contains(text))
+        {
+            Assert.True(watch.Elapsed.TotalSeconds < 30, "not in the player's log: " + text + "\n" + Log);
+            Thread.Sleep(10);
+        }
     }
 
     public NetMQMessage Send(string json)
@@ -155,8 +182,11 @@ public sealed class PlayerProcess : IDisposable
 
     public void Dispose()
     {
-        process.Kill();
-        process.WaitForExit();
+        if (process != null)
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
         controller.Dispose();
     }
 }

@@ -1,5 +1,6 @@
+using System.Diagnostics;
 using System.Linq;
-using System.Threading;
+using System.Threading.Tasks;
 using FBOutput;
 using Google.FlatBuffers;
 using NetMQ;
@@ -23,7 +24,7 @@ public class NetworkLoopTests
         Assert.Equal(1, FrameCount(reply));
         Assert.Equal(2, FrameCount(player.Send("[{\"$type\": \"set_network_logging\", \"value\": true}, {\"$type\": \"do_nothing\"}]")));
         Assert.Equal(3, FrameCount(player.Send("[{\"$type\": \"do_nothing\", \"marker\": 1}]")));
-        Assert.Contains("[{\"$type\": \"do_nothing\", \"marker\": 1}]", player.Log);
+        player.AssertLogged("[{\"$type\": \"do_nothing\", \"marker\": 1}]");
     }
 
     [Fact]
@@ -35,7 +36,7 @@ public class NetworkLoopTests
         Assert.Equal(2, reply.FrameCount);
         Assert.Equal("ftre", reply.First.ConvertToString().Substring(4, 4));
         Assert.Equal(1, FrameCount(reply));
-        Assert.Contains("Warning: Failed to receive all of the JSON message", player.Log);
+        player.AssertLogged("Warning: Failed to receive all of the JSON message");
         Assert.Equal(2, FrameCount(player.Send("[{\"$type\": \"do_nothing\"}]")));
     }
 
@@ -108,13 +109,18 @@ public class NetworkLoopTests
         try
         {
             NetworkManager.Quit(true);
-            NetMQMessage reply = world.Send("[{\"$type\": \"do_nothing\"}]");
-            Assert.Equal(2, reply.FrameCount);
-            QuitSignal signal = QuitSignal.GetRootAsQuitSignal(new ByteBuffer(reply.First.ToByteArray()));
+            world.controller.Send("[{\"$type\": \"do_nothing\"}]");
+            // The quit waits for every NetMQ socket of this process, so the controller takes the reply and closes on
+            // a thread of its own while the frames run on this one.
+            Task<NetMQMessage> reply = Task.Run(() =>
+            {
+                using (world.controller) return world.controller.Receive();
+            });
+            Stopwatch watch = Stopwatch.StartNew();
+            while (EngineLoop.Frame()) Assert.True(watch.Elapsed.TotalSeconds < 60, "the program didn't quit");
+            Assert.Equal(2, reply.Result.FrameCount);
+            QuitSignal signal = QuitSignal.GetRootAsQuitSignal(new ByteBuffer(reply.Result.First.ToByteArray()));
             Assert.True(signal.Ok);
-            world.controller.Dispose();
-            int frames = 0;
-            while (EngineLoop.Frame()) Assert.True(++frames < 1000);
             Assert.Empty(Object.FindObjectsOfType<NetworkManager>());
         }
         finally

@@ -19,9 +19,7 @@ public class ObiFlexTests
     /// </summary>
     private static World WithFloor()
     {
-        World world = new World();
-        world.Send("[{\"$type\": \"load_scene\", \"scene_name\": \"PointLightScene\"}]");
-        return world;
+        return new World("[{\"$type\": \"load_scene\", \"scene_name\": \"PointLightScene\"}]");
     }
 
     /// <summary>

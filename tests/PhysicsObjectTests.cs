@@ -10,10 +10,8 @@ public class PhysicsObjectTests
 
     private static World Scene(bool avatar = false)
     {
-        World world = new World();
-        Send(world, "{'$type': 'load_scene', 'scene_name': 'ProcGenScene'}" +
-                    (avatar ? ", {'$type': 'create_avatar', 'type': 'A_Simple_Body', 'id': 'a'}" : ""));
-        return world;
+        return new World(("[{'$type': 'load_scene', 'scene_name': 'ProcGenScene'}" +
+                          (avatar ? ", {'$type': 'create_avatar', 'type': 'A_Simple_Body', 'id': 'a'}" : "") + "]").Replace('\'', '"'));
     }
 
     private static void Send(World world, string commands)

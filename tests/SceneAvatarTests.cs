@@ -20,13 +20,8 @@ public class SceneAvatarTests
     /// </summary>
     private static World WithAvatars(params string[] types)
     {
-        World world = new World();
-        world.Send("[{\"$type\": \"load_scene\", \"scene_name\": \"ProcGenScene\"}]");
-        for (int i = 0; i < types.Length; i++)
-        {
-            world.Send("[{\"$type\": \"create_avatar\", \"type\": \"" + types[i] + "\", \"id\": \"" + (char)('a' + i) + "\"}]");
-        }
-        return world;
+        return new World("[{\"$type\": \"load_scene\", \"scene_name\": \"ProcGenScene\"}" + string.Concat(types.Select((type, i) =>
+            ", {\"$type\": \"create_avatar\", \"type\": \"" + type + "\", \"id\": \"" + (char)('a' + i) + "\"}")) + "]");
     }
 
     [Fact]
@@ -184,7 +179,8 @@ public class SceneAvatarTests
 
         // As in the engine, the exception that follows is logged and the frame goes on; the command never completes.
         world.controller.Send("[{\"$type\": \"teleport_avatar_to\", \"avatar_id\": \"z\"}]");
-        for (int i = 0; i < 5000 && !world.Log.Contains("NullReferenceException"); i++)
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        while (watch.Elapsed.TotalSeconds < 60 && !world.Log.Contains("NullReferenceException"))
         {
             EngineLoop.Frame();
             System.Threading.Thread.Sleep(1);

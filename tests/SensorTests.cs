@@ -31,9 +31,8 @@ public class SensorTests
     /// </summary>
     private static World Setup()
     {
-        World world = new World();
-        world.Send("""[{"$type": "load_scene", "scene_name": "ProcGenScene"}, {"$type": "create_avatar", "type": "A_Img_Caps_Kinematic"}, """ +
-                   """{"$type": "create_avatar", "type": "A_Simple_Body", "id": "b"}]""");
+        World world = new World("""[{"$type": "load_scene", "scene_name": "ProcGenScene"}, {"$type": "create_avatar", "type": "A_Img_Caps_Kinematic"}, """ +
+                                """{"$type": "create_avatar", "type": "A_Simple_Body", "id": "b"}]""");
         GameObject cube = new GameObject("cube");
         cube.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
         cube.transform.position = Target + Vector3.down * 0.5f;

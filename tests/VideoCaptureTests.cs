@@ -12,27 +12,27 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// An X server on display :99 (Xvfb, which .ci/run installs), unless one runs there already.
+/// An X server of this test run's own (Xvfb, which .ci/run installs) on the first free display.
 /// </summary>
-public sealed class Display99 : IDisposable
+public sealed class Display : IDisposable
 {
     private readonly Process xvfb;
+    public readonly int number;
 
     [DllImport("libc")]
     private static extern int kill(int pid, int signal);
 
-    public Display99()
+    public Display()
     {
-        xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":99 -screen 0 1280x1024x24 -displayfd 1")
+        xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-screen 0 1280x1024x24 -displayfd 1")
         {
             RedirectStandardOutput = true,
             RedirectStandardError = true
         });
-        // Xvfb writes the display number once it is ready; it quits at once if :99 is taken, and that server is used.
-        if (xvfb.StandardOutput.ReadLine() == null)
-        {
-            xvfb = null;
-        }
+        // Xvfb writes the display number it took once it is ready.
+        System.Threading.Tasks.Task<string> line = xvfb.StandardOutput.ReadLineAsync();
+        Assert.True(line.Wait(TimeSpan.FromSeconds(30)) && line.Result != null, "Xvfb didn't start");
+        number = int.Parse(line.Result);
     }
 
     /// <summary>
@@ -40,20 +40,23 @@ public sealed class Display99 : IDisposable
     /// </summary>
     public void Dispose()
     {
-        if (xvfb != null)
-        {
-            kill(xvfb.Id, 15);
-            xvfb.WaitForExit();
-        }
+        kill(xvfb.Id, 15);
+        xvfb.WaitForExit();
     }
 }
 
 /// <summary>
-/// Real captures of display :99 with ffmpeg (installed by .ci/run), each a second or less.
+/// Real captures of the display with ffmpeg (installed by .ci/run), each a second or less.
 /// </summary>
-public class VideoCaptureTests : IClassFixture<Display99>, IDisposable
+public class VideoCaptureTests : IClassFixture<Display>, IDisposable
 {
+    private readonly int display;
     private readonly string dir = Path.Combine(Path.GetTempPath(), "video-" + Guid.NewGuid().ToString("N"), "new");
+
+    public VideoCaptureTests(Display x)
+    {
+        display = x.number;
+    }
 
     private static Process Ffmpeg
     {
@@ -67,7 +70,7 @@ public class VideoCaptureTests : IClassFixture<Display99>, IDisposable
     private string Start(string platform, string file, string extra = "")
     {
         return "{\"$type\": \"start_video_capture_" + platform + "\", \"output_path\": \"" + Path.Combine(dir, file) +
-               "\", \"display\": 99, \"framerate\": 30, \"audio\": false" + extra + "}";
+               "\", \"display\": " + display + ", \"framerate\": 30, \"audio\": false" + extra + "}";
     }
 
     /// <summary>
@@ -108,7 +111,7 @@ public class VideoCaptureTests : IClassFixture<Display99>, IDisposable
     {
         using World world = new World();
         world.Send("[" + Start("linux", "a.mp4", ", \"position\": {\"x\": 8, \"y\": 16}, \"log_args\": true") + "]");
-        string args = "-video_size 1024x768 -framerate 30 -f x11grab -i :99.0+8,16 -c:v h264 -qp 1 -preset ultrafast -y -pix_fmt yuv420p \"" +
+        string args = "-video_size 1024x768 -framerate 30 -f x11grab -i :" + display + ".0+8,16 -c:v h264 -qp 1 -preset ultrafast -y -pix_fmt yuv420p \"" +
                       Path.Combine(dir, "a.mp4") + "\"";
         Assert.Equal("/usr/bin/ffmpeg", Ffmpeg.StartInfo.FileName);
         Assert.Equal(args, Ffmpeg.StartInfo.Arguments);

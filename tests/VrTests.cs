@@ -15,12 +15,10 @@ public class VrTests
     /// </summary>
     private static World WithRig(string type, bool sync = false)
     {
-        World world = new World();
-        world.Send("[{\"$type\": \"load_scene\", \"scene_name\": \"ProcGenScene\"}, " +
-                   "{\"$type\": \"load_primitive_from_resources\", \"primitive_type\": \"Cube\", \"id\": 1}, " +
-                   "{\"$type\": \"create_vr_rig\", \"rig_type\": \"" + type + "\", \"sync_timestep_with_vr\": " +
-                   (sync ? "true" : "false") + "}]");
-        return world;
+        return new World("[{\"$type\": \"load_scene\", \"scene_name\": \"ProcGenScene\"}, " +
+                         "{\"$type\": \"load_primitive_from_resources\", \"primitive_type\": \"Cube\", \"id\": 1}, " +
+                         "{\"$type\": \"create_vr_rig\", \"rig_type\": \"" + type + "\", \"sync_timestep_with_vr\": " +
+                         (sync ? "true" : "false") + "}]");
     }
 
     private static void Near(Vector3 expected, Vector3 actual)
