@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using PA_DronePack;
 using TDW;
 using TDW.Robotics;
@@ -76,6 +78,29 @@ public class AssetBundleTests : IDisposable
         Add(world, "add_drone", "lost", new Uri(Path.Combine(folder, "none.json")).AbsoluteUri);
         Assert.Contains("Unable to open archive file", world.Log);
         Assert.False(AssetBundleCommand<GameObject>.cache.ContainsKey("lost"));
+    }
+
+    [Fact]
+    public void FailedDownloadIsLoggedAndTheCommandCompletes()
+    {
+        using World world = InScene();
+        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        closed.Stop();
+        Add(world, "add_drone", "refused", "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/missing.json");
+        Assert.Contains("Error: AddDrone: Connection refused", world.Log);
+        Assert.Contains("Error: AddDrone: Tried to create null object.", world.Log);
+    }
+
+    [Fact]
+    public void DataThatIsNotABundleIsLoggedAndTheCommandCompletes()
+    {
+        using World world = InScene();
+        string path = Path.Combine(folder, "not.json");
+        File.WriteAllText(path, "UnityFS not json");
+        Add(world, "add_drone", "not", new Uri(path).AbsoluteUri);
+        Assert.Contains("Error: Failed to read the data of the asset bundle", world.Log);
+        Assert.Contains("Error: AddDrone: Tried to create null object.", world.Log);
     }
 
     [Fact]

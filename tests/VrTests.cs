@@ -53,6 +53,28 @@ public class VrTests
     }
 
     [Fact]
+    public void ANewRigEndsTheOldOne()
+    {
+        using World world = WithRig("OculusLeapMotionRig");
+        VRRig old = Rig;
+        world.Send("[{\"$type\": \"create_vr_rig\", \"rig_type\": \"OculusLeapMotionRigPhysHands\"}]");
+        Assert.True(old == null);
+        Assert.Equal(Rig, Object.FindObjectsOfType<VRRig>().Single());
+        world.Send("[{\"$type\": \"destroy_vr_rig\"}]");
+        Assert.Empty(Object.FindObjectsOfType<VRRig>());
+    }
+
+    [Fact]
+    public void LoadingASceneEndsTheRig()
+    {
+        using World world = WithRig("OculusLeapMotionRig");
+        VRRig rig = Rig;
+        world.Send("[{\"$type\": \"load_scene\", \"scene_name\": \"ProcGenScene\"}]");
+        Assert.True(rig == null);
+        Assert.Empty(Object.FindObjectsOfType<VRRig>());
+    }
+
+    [Fact]
     public void LeapRigFillsGraspListsOnEveryPhysicsStep()
     {
         using World world = WithRig("OculusLeapMotionRig");

@@ -42,8 +42,8 @@ namespace TDWInput
 
         /// <summary>
         /// Unless name is cached: loads the bundle at url, reading a local file at once or waiting for the
-        /// download, and caches the asset that getAsset takes from it (null if the bundle has none). A bundle
-        /// that can't be opened is not cached.
+        /// download, and caches the asset that getAsset takes from it. A failed download is logged; a bundle that
+        /// can't be had or opened, or that has no such asset, is not cached.
         /// </summary>
         protected IEnumerator Load(Func<AssetBundle, T> getAsset)
         {
@@ -52,7 +52,7 @@ namespace TDWInput
                 yield break;
             }
             Uri uri = new Uri(url);
-            AssetBundle bundle;
+            AssetBundle bundle = null;
             if (uri.IsFile)
             {
                 bundle = AssetBundle.LoadFromFile(uri.LocalPath);
@@ -64,11 +64,19 @@ namespace TDWInput
                 {
                     yield return null;
                 }
-                bundle = AssetBundle.LoadFromMemory(download.Result);
+                try
+                {
+                    bundle = AssetBundle.LoadFromMemory(download.Result);
+                }
+                catch (AggregateException e)
+                {
+                    SendLogMessages.LogError(e.GetBaseException().Message, GetType());
+                }
             }
-            if (bundle != null)
+            T asset = bundle == null ? default : getAsset(bundle);
+            if (asset != null)
             {
-                cache[name] = new CachedAsset { bundle = bundle, obj = getAsset(bundle) };
+                cache[name] = new CachedAsset { bundle = bundle, obj = asset };
             }
         }
     }

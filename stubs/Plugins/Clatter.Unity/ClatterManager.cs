@@ -5,8 +5,7 @@ using UnityEngine;
 namespace Clatter.Unity
 {
     /// <summary>
-    /// With auto set it drives itself from its own messages; otherwise its owner calls OnAwake, OnFixedUpdate
-    /// and OnUpdate.
+    /// Its owner calls OnAwake, OnFixedUpdate and OnUpdate (and sets auto off).
     /// </summary>
     public class ClatterManager : MonoBehaviour
     {
@@ -51,18 +50,6 @@ namespace Clatter.Unity
         public void OnUpdate()
         {
             frame++;
-        }
-
-        private void Awake()
-        {
-            if (auto) OnAwake();
-        }
-
-        private void Update()
-        {
-            if (!auto) return;
-            OnFixedUpdate();
-            OnUpdate();
         }
 
         private void OnDestroy()

@@ -14,14 +14,8 @@ namespace RootMotion.FinalIK
         /// </summary>
         public event UpdateDelegate OnPostUpdate;
 
-        /// <summary>
-        /// The number of updates run so far.
-        /// </summary>
-        public int updates;
-
         public void Update()
         {
-            updates++;
             OnPostUpdate?.Invoke();
         }
     }

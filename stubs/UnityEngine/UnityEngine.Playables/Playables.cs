@@ -20,14 +20,12 @@ namespace UnityEngine.Playables
     internal class PlayableNode
     {
         internal readonly PlayableNode[] inputs;
-        internal readonly float[] weights;
         internal double time;
         internal double speed = 1.0;
 
         internal PlayableNode(int inputCount)
         {
             inputs = new PlayableNode[inputCount];
-            weights = new float[inputCount];
         }
 
         /// <summary>
@@ -100,9 +98,11 @@ namespace UnityEngine.Playables
             playable.Node.speed = value;
         }
 
+        /// <summary>
+        /// Weights only blend poses, which are not computed here.
+        /// </summary>
         public static void SetInputWeight<U>(this U playable, int inputIndex, float weight) where U : struct, IPlayable
         {
-            playable.Node.weights[inputIndex] = weight;
         }
     }
 

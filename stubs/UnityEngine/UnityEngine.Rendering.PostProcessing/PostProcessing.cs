@@ -64,11 +64,6 @@ namespace UnityEngine.Rendering.PostProcessing
         public FloatParameter focusDistance = new FloatParameter { value = 10f };
 
         /// <summary>
-        /// The ratio of the aperture (the f-number).
-        /// </summary>
-        public FloatParameter aperture = new FloatParameter { value = 5.6f };
-
-        /// <summary>
         /// The distance between the lens and the film, in millimetres.
         /// </summary>
         public FloatParameter focalLength = new FloatParameter { value = 50f };

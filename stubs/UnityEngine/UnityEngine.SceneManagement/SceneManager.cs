@@ -27,10 +27,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name { get { return record.name; } }
-
-        public bool isLoaded { get { return record.isLoaded; } }
-
-        public int handle { get { return record.handle; } }
     }
 
     /// <summary>

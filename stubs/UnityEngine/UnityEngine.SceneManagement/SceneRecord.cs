@@ -7,10 +7,8 @@ namespace UnityEngine.SceneManagement
     {
         internal static readonly List<SceneRecord> loaded = new List<SceneRecord>();
         internal static SceneRecord active;
-        private static int nextHandle;
 
         internal readonly string name;
-        internal readonly int handle;
         internal bool isLoaded;
 
         /// <summary>
@@ -19,7 +17,6 @@ namespace UnityEngine.SceneManagement
         internal SceneRecord(string name, bool load = true)
         {
             this.name = name;
-            handle = ++nextHandle;
             isLoaded = load;
             if (load) loaded.Add(this);
         }

@@ -25,37 +25,39 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>
+        /// Data that isn't a bundle is logged, and there is no bundle.
+        /// </summary>
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
-            return new AssetBundle(Descriptors.Parse(binary));
-        }
-
-        public T LoadAsset<T>(string name) where T : Object
-        {
-            return (T)LoadAsset(name, typeof(T));
+            try
+            {
+                return new AssetBundle(Descriptors.Parse(binary));
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Failed to read the data of the asset bundle: " + e.Message);
+                return null;
+            }
         }
 
         /// <summary>
         /// Built once; null if the bundle has no such asset of that type.
         /// </summary>
-        public Object LoadAsset(string name, Type type)
+        public T LoadAsset<T>(string name) where T : Object
         {
             if (!loaded.TryGetValue(name, out Object asset) && assets.TryGetValue(name, out JsonElement descriptor))
             {
                 loaded[name] = asset = Descriptors.BuildAsset(descriptor);
             }
-            return asset == null ? null : Descriptors.As(asset, type);
+            return asset == null ? null : (T)Descriptors.As(asset, typeof(T));
         }
 
         /// <summary>
-        /// With unloadAllLoadedObjects, the assets loaded from the bundle are destroyed too.
+        /// The assets loaded from the bundle stay.
         /// </summary>
         public void Unload(bool unloadAllLoadedObjects)
         {
-            if (unloadAllLoadedObjects)
-            {
-                foreach (Object asset in loaded.Values) Destroy(asset);
-            }
             destroyed = true;
         }
     }

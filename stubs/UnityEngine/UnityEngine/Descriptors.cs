@@ -15,7 +15,7 @@ namespace UnityEngine
     /// A GameObject: {"name", "tag", "layer", "active", "position", "rotation" (euler), "scale" (all local),
     /// "components": [{"type": "Name", "field": value...}], "children": [...]}. Another asset: {"type": "Material",
     /// "name", fields...}. A field of type GameObject, Transform or Component names the path of an object in the
-    /// same root descriptor ("" for the root); a field of an asset type takes an inline asset or a Resources path.
+    /// same root descriptor ("" for the root); a field of an asset type takes an inline asset.
     /// </summary>
     internal static class Descriptors
     {
@@ -173,7 +173,6 @@ namespace UnityEngine
                     string s = v.GetString();
                     if (t == typeof(string)) return s;
                     if (t.IsEnum) return Enum.Parse(t, s);
-                    if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) return Resources.Load(s, t);
                     GameObject go = s == "" ? root : root.transform.Find(s)?.gameObject ??
                         throw new InvalidDataException("No object at " + s + " in " + root.name);
                     return t == typeof(GameObject) ? go : go.GetComponent(t);

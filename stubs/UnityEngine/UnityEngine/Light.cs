@@ -39,7 +39,10 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static Material skybox { get; set; }
+        /// <summary>
+        /// Scenes start with a default skybox material.
+        /// </summary>
+        public static Material skybox { get; set; } = new Material();
 
         private static Light sunLight;
 

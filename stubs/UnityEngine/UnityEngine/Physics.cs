@@ -45,9 +45,7 @@ namespace UnityEngine
     public enum ForceMode
     {
         Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
+        Impulse = 1
     }
 
     public enum CollisionDetectionMode
@@ -87,7 +85,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Force and Acceleration act over the next step; Impulse and VelocityChange change the velocity at once.
+        /// A force acts over the next step; an impulse changes the velocity at once.
         /// </summary>
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
         {
@@ -112,13 +110,14 @@ namespace UnityEngine
 
         /// <summary>
         /// Wakes the body and splits v by mode: what acts over the next step (returned) and the change of
-        /// velocity at once.
+        /// velocity at once. A kinematic body takes neither.
         /// </summary>
         private Vector3 Split(Vector3 v, ForceMode mode, out Vector3 change)
         {
             sleeping = false;
-            change = mode == ForceMode.Impulse ? v / mass : mode == ForceMode.VelocityChange ? v : Vector3.zero;
-            return mode == ForceMode.Force ? v : mode == ForceMode.Acceleration ? v * mass : Vector3.zero;
+            if (isKinematic) v = Vector3.zero;
+            change = mode == ForceMode.Impulse ? v / mass : Vector3.zero;
+            return mode == ForceMode.Force ? v : Vector3.zero;
         }
 
         public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force)
