@@ -92,15 +92,16 @@ public class AudioTests
     [Fact]
     public void ReverbSpaceOverTwoRegions()
     {
-        using World world = WithAvatar("{\"$type\": \"create_empty_environment\", \"bounds\": {\"x\": 4, \"y\": 3, \"z\": 4}}, " +
-                                       "{\"$type\": \"create_empty_environment\", \"center\": {\"x\": 5, \"y\": 0, \"z\": 0}, " +
+        using World world = WithAvatar("{\"$type\": \"create_empty_environment\", \"center\": {\"x\": 0, \"y\": 1, \"z\": 0}, " +
+                                       "\"bounds\": {\"x\": 4, \"y\": 3, \"z\": 4}}, " +
+                                       "{\"$type\": \"create_empty_environment\", \"center\": {\"x\": 5, \"y\": 1, \"z\": 0}, " +
                                        "\"bounds\": {\"x\": 4, \"y\": 3, \"z\": 4}}, ");
         AddModel();
         world.Send("[{\"$type\": \"set_reverb_space_simple\"}, " + Expert + "}]");
         ResonanceAudioRoom[] rooms = Rooms();
-        // x spans -2..7, y 0..3, z -2..2: 9 x 3 x 4 = 108 m^3 around (2.5, 1.5, 0).
+        // x spans -2..7, y 1..4, z -2..2: 9 x 3 x 4 = 108 m^3 around (2.5, 2.5, 0).
         Assert.All(rooms, r => Near(new Vector3(9, 3, 4), r.size));
-        Assert.All(rooms, r => Near(new Vector3(2.5f, 1.5f, 0), r.transform.position));
+        Assert.All(rooms, r => Near(new Vector3(2.5f, 2.5f, 0), r.transform.position));
         Assert.Equal((108 - 27) / 973f * 2, rooms[0].reflectivity, 4);
         Assert.Equal(2 * (1 - 6 / 108f) - 1, rooms[0].reverbBrightness, 4);
         Assert.Equal(0.3f, rooms[1].reflectivity);

@@ -151,7 +151,8 @@ public class FloorLightTests
         Assert.Equal(Names("NE NW SE SW EW EW EW EW ENW ESW NS NS NS NS NS NS"), Names());
         corner = Walls().Single(w => w.name == "NE(Clone)");
 
-        // Every grid point gets a tile: 5 x 4.
+        // A tile before the ceiling; the ceiling adds the other inner points (the exterior walls' aren't): 3 x 2.
+        room.CreateCeilingTile(new GridPoint(1, 1));
         room.CreateCeiling();
         room.CreateCeilingTile(new GridPoint(1, 1));
         Assert.Contains("Warning: ProcGenRoomManager: Rooms already have a ceiling tile at position (1, 1)", world.Log);
@@ -159,10 +160,10 @@ public class FloorLightTests
         room.DestroyCeilingTile(new GridPoint(9, 9));
         world.Send("[{\"$type\": \"do_nothing\"}]");
         MeshCollider[] tiles() => GameObject.FindObjectsOfType<MeshCollider>().Where(c => c.name.StartsWith("ceiling_tile")).ToArray();
-        Assert.Equal(19, tiles().Length);
+        Assert.Equal(5, tiles().Length);
         room.CreateCeilingTile(new GridPoint(1, 1));
         room.SetCeilingHeight(3);
-        Assert.Equal(20, tiles().Length);
+        Assert.Equal(6, tiles().Length);
         Assert.Contains(tiles(), t => t.transform.position == new Vector3(-1, 3, -0.5f));
         Assert.All(tiles(), t => Assert.Equal(3, t.transform.position.y));
 

@@ -132,6 +132,10 @@ public class ObiFlexTests
         world.Send("[{\"$type\": \"destroy_flex_container\", \"id\": 0}, {\"$type\": \"destroy_flex_container\", \"id\": 7}]");
         Assert.Equal(new[] { 1 }, Singleton<FlexManager>.Instance.containers.Keys);
         Assert.Contains("Warning: DestroyFlexContainer: Container with ID 7 not found.", world.Log);
+        // A new container doesn't take the id of a live one.
+        world.Send("[{\"$type\": \"create_flex_container\"}]");
+        Assert.Equal(new[] { 1, 2 }, Singleton<FlexManager>.Instance.containers.Keys.OrderBy(k => k));
+        Assert.Same(second, Singleton<FlexManager>.Instance.containers[1]);
     }
 
     [Fact]

@@ -230,11 +230,16 @@ public class PhysicsObjectTests
             Root.SetMask(1, mask);
             renderer.GetPropertyBlock(block);
             Assert.Equal(mask ? Color.red : Color.black, block.GetColor("_MaskColor"));
+            Assert.Equal(ColorEncoding.EncodeTagAsColor("box"), block.GetColor("_CategoryColor"));
         }
         Root.SetMask(9, true);
         Assert.Contains("Error: ProcGenSceneRoot: Can't set mask color of object with ID 9", world.Log);
 
-        Root.SetID(Root.GetCachedObject(cube, out bool exists), 50);
+        cube.transform.position = new Vector3(1, 0, 0);
+        Root.GetCachedObject(cube, out bool exists).TeleportToCentroid(new Vector3(2, 2, 2));
+        Assert.Equal(new Vector3(2, 2, 2), cube.transform.position);
+
+        Root.SetID(Root.GetCachedObject(cube, out exists), 50);
         Assert.Equal((50, -1), (Root.GetObjectID(cube, out exists), Root.GetObjectID(new GameObject(), out exists)));
         Assert.Equal((2, 3), (Root.GetCachedObjects<CachedPrimitive>().Length, Root.GetCachedObjects<CachedObject>().Length));
 
@@ -243,5 +248,21 @@ public class PhysicsObjectTests
         EngineLoop.Frame();
         Assert.True(cube == null && sphere == null && Root.numCachedRigidbodyObjects == 0);
         Assert.Equal(new[] { 3 }, Root.GetCachedObjects().Select(o => o.id));
+    }
+
+    [Fact]
+    public void SemanticMaterialMassFromTheColliderMesh()
+    {
+        using World world = Scene();
+        // A closed tetrahedron of volume 1/6, away from the mesh origin.
+        Mesh mesh = new Mesh { vertices = new[] { new Vector3(5, 0, 0), new Vector3(6, 0, 0), new Vector3(5, 1, 0), new Vector3(5, 0, 1) } };
+        mesh.triangles = new[] { 0, 2, 1, 0, 1, 3, 0, 3, 2, 1, 2, 3 };
+        GameObject go = new GameObject("wood");
+        go.AddComponent<MeshFilter>().sharedMesh = mesh;
+        go.AddComponent<MeshCollider>();
+        go.AddComponent<MeshRenderer>();
+        Rigidbody rb = go.AddComponent<Rigidbody>();
+        go.AddComponent<SemanticMaterial>().SetSemanticMaterial(SemanticMaterialType.Wood);
+        Assert.Equal(0.69f / 6 / 1000 / 9.81f, rb.mass, 7);
     }
 }

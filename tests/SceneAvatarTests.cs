@@ -177,6 +177,12 @@ public class SceneAvatarTests
         Assert.Contains("Warning: FollowObject: Could not find object in cache with ID: 12", world.Log);
         Assert.Equal(position, Root.avatars["a"].transform.position);
 
+        // A typed or a Rigidbody command for a missing avatar is logged and completes.
+        world.Send("[{\"$type\": \"change_avatar_body\", \"avatar_id\": \"z\"}, {\"$type\": \"apply_force_to_avatar\", \"avatar_id\": \"z\"}]");
+        Assert.Contains("Error: ChangeAvatarBody: Failed to cast avatar z to SimpleBodyAvatar", world.Log);
+        Assert.Contains("Error: ApplyForceToAvatar: Could not find avatar with ID: z", world.Log);
+        Assert.DoesNotContain("Exception", world.Log);
+
         // As in the engine, the exception that follows is logged and the frame goes on; the command never completes.
         world.controller.Send("[{\"$type\": \"teleport_avatar_to\", \"avatar_id\": \"z\"}]");
         System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();

@@ -131,17 +131,14 @@ namespace ProcGen {
         }
 
         /// <summary>
-        /// Fills every grid point from 0 to the room size inclusive, skipping exterior points; a
-        /// room of width 4 gets five columns of tiles, x = 0..4.
+        /// Fills every grid point from 0 to the room size inclusive, skipping exterior points and
+        /// tiles that exist; a room of width 4 gets tiles at x = 1..3.
         /// </summary>
         public void CreateCeiling() {
-            // Loaded once and shared; CreateCeilingTile relies on this having run at least once.
-            if (ceilingTilePrefab == null)
-                ceilingTilePrefab = Resources.Load<GameObject>(PATH_CEILING_TILE_PREFAB);
             for (int x = 0; x <= size.x; x++) {
                 for (int y = 0; y <= size.z; y++) {
                     GridPoint tile = new GridPoint(x, y);
-                    if (exteriorPoints.Contains(tile))
+                    if (exteriorPoints.Contains(tile) || ceiling.ContainsKey(tile))
                         continue;
                     CreateCeilingTileAt(tile);
                 }
@@ -258,6 +255,7 @@ namespace ProcGen {
             int length = points.Max(p => p.y);
 
             size = new Vector3(width, HEIGHT, length);
+            exteriorPoints.UnionWith(points);
 
             SimulationManager.Instance.sceneRoot.envData.Add(new EnvData(0, Vector3.zero, new Vector3(size.x, this.size.y, size.z)));
 
@@ -347,6 +345,9 @@ namespace ProcGen {
         /// it so it can be found and removed by point.
         /// </summary>
         private void CreateCeilingTileAt(GridPoint p) {
+            // Loaded once and shared.
+            if (ceilingTilePrefab == null)
+                ceilingTilePrefab = Resources.Load<GameObject>(PATH_CEILING_TILE_PREFAB);
             GameObject tile = Instantiate(ceilingTilePrefab);
             tile.transform.position = new Vector3(p.x, HEIGHT, p.y);
             tile.transform.position = GetCenterOffset(tile.transform.position);

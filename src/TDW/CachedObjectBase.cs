@@ -78,7 +78,7 @@ namespace TDW
 
         public void TeleportToCentroid(Vector3 center)
         {
-            go.transform.position = center - go.transform.position;
+            go.transform.position = center;
         }
 
         public void DestroyPhysicMaterials()

@@ -440,13 +440,16 @@ namespace TDW
             }
 
             MaterialPropertyBlock mpb = new MaterialPropertyBlock();
-            // Unmasked objects get black as the mask colour.
-            mpb.SetColor(MASK_COLOR, mask ? MaskColor : Color.black);
 
             for (int i = 0; i < cacheByID[id].renderers.Length; i++)
             {
                 if (cacheByID[id].renderers[i] != null)
+                {
+                    // The renderer's block keeps its segmentation colours; unmasked objects get black as the mask colour.
+                    cacheByID[id].renderers[i].GetPropertyBlock(mpb);
+                    mpb.SetColor(MASK_COLOR, mask ? MaskColor : Color.black);
                     cacheByID[id].renderers[i].SetPropertyBlock(mpb);
+                }
             }
         }
 

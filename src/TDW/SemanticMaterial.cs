@@ -461,6 +461,7 @@ namespace TDW
                 // rotation do not affect it.
                 int[] tris = mesh.triangles;
                 Vector3[] verts = mesh.vertices;
+                float meshVolume = 0;
 
                 for (int i = 0; i < tris.Length; i += 3)
                 {
@@ -475,11 +476,13 @@ namespace TDW
                     float v213 = p2.x * p1.y * p3.z;
                     float v123 = p1.x * p2.y * p3.z;
                     // This is the signed volume of the tetrahedron formed by the triangle and the
-                    // mesh origin, which is one sixth of the scalar triple product. Each term is
-                    // made positive before it is added. For example, the triangle (1,0,0),
-                    // (0,1,0), (0,0,1) has v123 = 1 and every other product 0, so it adds 1/6.
-                    volume += Mathf.Abs(1.0f / 6.0f * (-v321 + v231 + v312 - v132 - v213 + v123));
+                    // mesh origin, which is one sixth of the scalar triple product. The signed
+                    // terms cancel outside a closed mesh, and the mesh's sum is made positive. For
+                    // example, the triangle (1,0,0), (0,1,0), (0,0,1) has v123 = 1 and every other
+                    // product 0, so it adds 1/6.
+                    meshVolume += 1.0f / 6.0f * (-v321 + v231 + v312 - v132 - v213 + v123);
                 }
+                volume += Mathf.Abs(meshVolume);
             }
 
             return volume;

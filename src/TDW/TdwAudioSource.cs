@@ -65,8 +65,8 @@ namespace TDW
         }
 
         /// <summary>
-        /// The physics handler is removed again here in case the object is destroyed while still
-        /// playing.
+        /// The handlers are removed again here in case the object is destroyed while still playing
+        /// or before its done message is sent.
         /// </summary>
         void OnDestroy()
         {
@@ -76,6 +76,7 @@ namespace TDW
             }
 
             NetworkManager.onSimulatePhysics -= OnSimulatePhysics;
+            NetworkManager.getOutputData -= GetOutputData;
         }
     }
 }

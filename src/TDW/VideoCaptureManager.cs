@@ -57,10 +57,10 @@ namespace TDW
             {
                 process.StandardInput.BaseStream.WriteByte(Q);
                 process.StandardInput.BaseStream.Flush();
-                // Close releases the handle without waiting. ffmpeg finishes writing the file on
-                // its own.
-                process.Close();
             }
+            // Close releases the handle without waiting. ffmpeg finishes writing the file on
+            // its own.
+            process.Close();
             process = null;
         }
 

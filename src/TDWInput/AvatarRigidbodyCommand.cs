@@ -3,13 +3,15 @@ using UnityEngine;
 namespace TDWInput
 {
     /// <summary>
-    /// Subclasses get the Rigidbody on the avatar's own GameObject, not on its children.
+    /// Subclasses get the Rigidbody on the avatar's own GameObject, not on its children. A missing
+    /// avatar is logged and the command completes.
     /// </summary>
     public abstract class AvatarRigidbodyCommand : AvatarCommand
     {
         public sealed override void Do()
         {
-            DoRigidbody(Avatar.GetComponent<Rigidbody>());
+            if (Avatar != null)
+                DoRigidbody(Avatar.GetComponent<Rigidbody>());
             isDone = true;
         }
 

@@ -3,8 +3,8 @@ using TDW;
 namespace TDWInput
 {
     /// <summary>
-    /// Casts the avatar to T and runs DoAvatar. On a type mismatch it logs an error and returns
-    /// with isDone still false.
+    /// Casts the avatar to T and runs DoAvatar. On a missing avatar or a type mismatch it logs an
+    /// error and completes.
     /// </summary>
     public abstract class AvatarTypeCommand<T> : AvatarCommand where T : AvatarBase
     {
@@ -13,7 +13,8 @@ namespace TDWInput
             var castAvatar = Avatar as T;
             if (castAvatar == null)
             {
-                SendLogMessages.LogError("Failed to cast avatar " + Avatar.id + " to " + typeof(T),GetType());
+                SendLogMessages.LogError("Failed to cast avatar " + avatar_id + " to " + typeof(T),GetType());
+                isDone = true;
                 return;
             }
 

@@ -40,9 +40,9 @@ namespace TDWInput {
     public int max_neighbors = 100;
 
     public sealed override void Do() {
-      // The id is the current count: 0 for the first container, 1 for the second. Assigning
-      // through the indexer replaces any entry already stored under that key.
+      // The id is the first free one from the current count: 0 for the first container, 1 for the second.
       int nextid = Singleton<FlexManager>.Instance.containers.Count;
+      while (Singleton<FlexManager>.Instance.containers.ContainsKey(nextid)) nextid++;
 
       var container = ScriptableObject.CreateInstance<FlexContainer>();
 

@@ -86,7 +86,7 @@ namespace TDWInput {
         float mz1 = zs.Min();  
 
         // Example: regions spanning x -2..2 and 3..7 give a width of 9 and a centre x of 2.5.
-        rm.size = new Vector3(mx - mx1, my, mz - mz1);
+        rm.size = new Vector3(mx - mx1, my - my1, mz - mz1);
         obj.transform.position =
         new Vector3((mx + mx1) / 2.0f,
                     (my + my1) / 2.0f, 

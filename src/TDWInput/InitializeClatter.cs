@@ -5,7 +5,8 @@ using UnityEngine;
 
 namespace TDWInput {
   /// <summary>
-  /// Sets Clatter's static settings and creates one ClatterManager. Later calls only rerun OnAwake.
+  /// Sets Clatter's static settings and creates one ClatterManager. Later calls only rerun OnAwake
+  /// and add their resonance handler, which goes with the manager.
   /// </summary>
   public class InitializeClatter : Command {
     public bool generate_random_seed = true;
@@ -95,17 +96,18 @@ namespace TDWInput {
         StepPhysics.onStep += ClatterManager.instance.OnFixedUpdate;
         StepPhysics.onStep += ClatterManager.instance.OnUpdate;
 
-        // Only the command that created the manager registers this, so its handlers are the ones
-        // removed.
+        // The command that created the manager removes the step hooks and its own handler.
         ClatterManager.instance.onDestroy += OnDestroy;
       } else {
         ClatterManager.instance.OnAwake();
+        // A later command removes its own resonance handler; its removal of the hooks finds them gone.
+        ClatterManager.instance.onDestroy += OnDestroy;
       }
 
       // Set events for resonance audio.
       if (resonance_audio) {
         // Each call with resonance_audio true adds this command's handler, including calls made
-        // after the manager already exists.
+        // after the manager already exists; each is removed when the manager is destroyed.
         Sound.onCreate += OnCreateResonanceAudio;
       }
 

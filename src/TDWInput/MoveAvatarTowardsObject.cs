@@ -16,8 +16,8 @@ namespace TDWInput
             if (!success)
             {
                 SendLogMessages.LogError("Could not find object of ID " + object_id, GetType());
-                // For a missing ID the target is the origin, so the avatar still steps toward it.
-                return new Vector3();
+                // For a missing ID the target is the avatar's own position, so it stays where it is.
+                return Avatar.transform.position;
             }
             // The offset is subtracted: a centroid at (5,0,0) with offset (1,0,0) gives a target
             // of (4,0,0).

@@ -31,7 +31,7 @@ namespace TDWInput
             if (!success)
             {
                 SendLogMessages.LogError("Could not find object of ID " + object_id, GetType());
-                return default(Quaternion);
+                return sensor.transform.rotation;
             }
 
             // The target is found by pointing the sensor with LookAt, reading the rotation, then
