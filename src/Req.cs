@@ -44,14 +44,14 @@ public abstract class Req : MonoBehaviour
     private object threadLock = new object();
 
     /// <summary>
-    /// input holds the outgoing message filled by GetOutput; output holds the received message
-    /// passed to Unpack.
+    /// input holds the received message passed to Unpack; output holds the outgoing message filled
+    /// by GetOutput.
     /// </summary>
     private NetMQMessage input = new NetMQMessage();
     private NetMQMessage output = new NetMQMessage();
 
     /// <summary>
-    /// The default is ReadyToSend, so the network thread sends as soon as input has a frame.
+    /// The default is ReadyToSend, so the network thread sends as soon as output has a frame.
     /// </summary>
     private State _state;
 
@@ -171,22 +171,22 @@ public abstract class Req : MonoBehaviour
     {
         if (state == State.ReadyToUnpack)
         {
-            // output is cleared after unpacking so the next receive starts empty.
-            Unpack(ref output);
-            output.Clear();
+            // input is cleared after unpacking so the next receive starts empty.
+            Unpack(ref input);
+            input.Clear();
             this.state = State.Processing;
         }
 
         if (state == State.Processing && ReadyToSend())
         {
-            GetOutput(ref input);
+            GetOutput(ref output);
             this.state = State.ReadyToSend;
         }
     }
 
     protected void SendEmptyFrame()
     {
-        input.AppendEmptyFrame();
+        output.AppendEmptyFrame();
     }
 
     /// <summary>
@@ -211,13 +211,13 @@ public abstract class Req : MonoBehaviour
             if (state == State.ReadyToSend)
             {
                 // Nothing is sent until GetOutput has appended at least one frame.
-                if (input.IsEmpty)
+                if (output.IsEmpty)
                 {
                     continue;
                 }
 
-                requestSocket.SendMultipartMessage(input);
-                input.Clear();
+                requestSocket.SendMultipartMessage(output);
+                output.Clear();
 
                 OnSend();
 
@@ -227,7 +227,7 @@ public abstract class Req : MonoBehaviour
             {
                 // Timeouts before the first reply do not count, so the first reply is awaited with
                 // no limit.
-                if (requestSocket.TryReceiveMultipartMessage(Timeout, ref output))
+                if (requestSocket.TryReceiveMultipartMessage(Timeout, ref input))
                 {
                     if (!gotInitialMessage)
                     {
@@ -246,12 +246,12 @@ public abstract class Req : MonoBehaviour
                     {
                         retries = 0;
 
-                        output.Clear();
+                        input.Clear();
                         TerminateSocket(requestSocket);
                         requestSocket = GetSocket();
-                        input.Clear();
-                        input.Append(FailedToReceive);
-                        input.Append(0);
+                        output.Clear();
+                        output.Append(FailedToReceive);
+                        output.Append(0);
                         this.state = State.ReadyToSend;
 
                     }

@@ -23,10 +23,10 @@ namespace TDW
         private int frame;
 
         private int frameCount;
-        private float framerate;
+        private float secondsPerFrame;
         private bool playing;
 
-        public CachedHumanoid(GameObject go, int id) : base(go, id, "humanoid")
+        public CachedHumanoid(GameObject go, int id) : base(go, id, CATEGORY)
         {
             animator = go.GetComponent<Animator>();
         }
@@ -73,8 +73,8 @@ namespace TDW
             playableGraph.SetTimeUpdateMode(DirectorUpdateMode.Manual);
 
             // Stored as seconds per frame, e.g. 30 fps gives a step of about 0.0333 s.
-            if (framerate > 0) this.framerate = 1f / framerate;
-            else this.framerate = 1f / clip.frameRate;
+            if (framerate > 0) secondsPerFrame = 1f / framerate;
+            else secondsPerFrame = 1f / clip.frameRate;
 
             // Truncated: a 2.5 s clip at 30 fps gives 75 frames.
             frameCount = (int) (clip.frameRate * clip.length);
@@ -107,7 +107,7 @@ namespace TDW
             if (!playing) return;
             mixerPlayable.SetInputWeight(0, WEIGHT);
             mixerPlayable.SetInputWeight(1, WEIGHT);
-            playableGraph.Evaluate(framerate);
+            playableGraph.Evaluate(secondsPerFrame);
             // Checked after evaluating, so frameCount + 1 steps are evaluated in total (frames 0
             // through frameCount).
             if (frame == frameCount)

@@ -112,13 +112,13 @@ namespace TDW
         /// </summary>
         public float GetVolume()
         {
-            float area = 0;
+            float volume = 0;
             foreach (var col in colliders)
             {
                 var b = new RotatedBounds(col);
-                area += Vector3.Distance(b.front, b.back) * Vector3.Distance(b.left, b.right) * Vector3.Distance(b.top, b.bottom);
+                volume += Vector3.Distance(b.front, b.back) * Vector3.Distance(b.left, b.right) * Vector3.Distance(b.top, b.bottom);
             }
-            return area;
+            return volume;
         }
     }
 }

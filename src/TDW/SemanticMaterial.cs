@@ -336,9 +336,9 @@ namespace TDW
         {
             get
             {
-                // The cast to Object uses Unity's null check, so a destroyed Rigidbody also counts
-                // as null and gets looked up again.
-                if ((Object)rb == (Object)null)
+                // Unity's null check also counts a destroyed Rigidbody as null, so it gets looked up
+                // again.
+                if (rb == null)
                 {
                     rb = GetComponent<Rigidbody>();
                 }
@@ -360,12 +360,12 @@ namespace TDW
 
         private void Awake()
         {
-            var semanticMaterial = GetComponent<CollisionListener>();
+            var listener = GetComponent<CollisionListener>();
             // Only one CollisionListener is kept per game object. Any other listener component
             // here is destroyed in favour of this one.
-            if (semanticMaterial && !semanticMaterial.Equals(this))
+            if (listener && !listener.Equals(this))
             {
-                Destroy(semanticMaterial);
+                Destroy(listener);
             }
 
             // The returned ID is discarded. This line also needs a Rigidbody on this game object,

@@ -59,7 +59,7 @@ namespace TDWInput
             }
         }
 
-        protected sealed override GameObject Instanitate()
+        protected sealed override GameObject Instantiate()
         {
             return Object.Instantiate(cache[name].obj);
         }

@@ -14,7 +14,7 @@ namespace TDWInput
         /// Returns the cached material itself rather than a copy, so the shader change and settings
         /// apply to the shared asset.
         /// </summary>
-        protected override Material Instanitate() {
+        protected override Material Instantiate() {
             return cache[name].obj;
         }
 

@@ -12,7 +12,7 @@ namespace TDWInput
             isDone = true;
         }
 
-        protected override AnimationClip Instanitate() {
+        protected override AnimationClip Instantiate() {
             return cache[name].obj;
         }
 

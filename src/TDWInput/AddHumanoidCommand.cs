@@ -17,7 +17,7 @@ namespace TDWInput
 
         protected abstract void EndHumanoid(GameObject obj);
         
-        protected sealed override GameObject Instanitate() {
+        protected sealed override GameObject Instantiate() {
             return Object.Instantiate(cache[name].obj);
         }
 

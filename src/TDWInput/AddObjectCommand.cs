@@ -11,7 +11,7 @@ namespace TDWInput
     {
         protected T obj;
 
-        protected abstract T Instanitate();
+        protected abstract T Instantiate();
 
         protected abstract void InitObject();
 
@@ -28,7 +28,7 @@ namespace TDWInput
             // A bundle that gives no object leaves obj null for End to report.
             if (cache.TryGetValue(name, out CachedAsset asset) && asset.obj != null)
             {
-                obj = Instanitate();
+                obj = Instantiate();
                 InitObject();
             }
             End(obj);

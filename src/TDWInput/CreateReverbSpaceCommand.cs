@@ -64,33 +64,33 @@ namespace TDWInput {
         // Each region's center.y is treated as its floor and center.y + bounds.y as its top, while
         // x and z are centred. envData must not be empty, because Min and Max throw on an empty
         // list.
-        List<float> xs = new List<float>();
-        List<float> ys = new List<float>();
-        List<float> zs = new List<float>();
-        List<float> xs1 = new List<float>();
-        List<float> ys1 = new List<float>();
-        List<float> zs1 = new List<float>();
+        List<float> minXs = new List<float>();
+        List<float> minYs = new List<float>();
+        List<float> minZs = new List<float>();
+        List<float> maxXs = new List<float>();
+        List<float> maxYs = new List<float>();
+        List<float> maxZs = new List<float>();
         foreach (var r in TDW.SimulationManager.Instance.sceneRoot.envData) {
-            xs.Add(r.center.x - r.bounds.x / 2.0f);
-            ys.Add(r.center.y);
-            zs.Add(r.center.z - r.bounds.z / 2.0f);
-            xs1.Add(r.center.x + r.bounds.x / 2.0f);
-            ys1.Add(r.center.y + r.bounds.y);
-            zs1.Add(r.center.z + r.bounds.z / 2.0f);
+            minXs.Add(r.center.x - r.bounds.x / 2.0f);
+            minYs.Add(r.center.y);
+            minZs.Add(r.center.z - r.bounds.z / 2.0f);
+            maxXs.Add(r.center.x + r.bounds.x / 2.0f);
+            maxYs.Add(r.center.y + r.bounds.y);
+            maxZs.Add(r.center.z + r.bounds.z / 2.0f);
         }
-        float mx = xs1.Max();
-        float my = ys1.Max();
-        float mz = zs1.Max();
-        float mx1 = xs.Min();
-        float my1 = ys.Min();
-        float mz1 = zs.Min();  
+        float maxX = maxXs.Max();
+        float maxY = maxYs.Max();
+        float maxZ = maxZs.Max();
+        float minX = minXs.Min();
+        float minY = minYs.Min();
+        float minZ = minZs.Min();  
 
         // Example: regions spanning x -2..2 and 3..7 give a width of 9 and a centre x of 2.5.
-        rm.size = new Vector3(mx - mx1, my - my1, mz - mz1);
+        rm.size = new Vector3(maxX - minX, maxY - minY, maxZ - minZ);
         obj.transform.position =
-        new Vector3((mx + mx1) / 2.0f,
-                    (my + my1) / 2.0f, 
-                    (mz + mz1) / 2.0f);
+        new Vector3((maxX + minX) / 2.0f,
+                    (maxY + minY) / 2.0f, 
+                    (maxZ + minZ) / 2.0f);
       }
 
       rm.backWall = (ResonanceAudioRoomManager.SurfaceMaterial) reverb_back_wall_material;

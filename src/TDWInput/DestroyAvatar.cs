@@ -9,9 +9,9 @@ namespace TDWInput
         public override void Do()
         {
             // The avatar is looked up before its ID is removed, so the lookup still succeeds.
-            var GO = Avatar;
+            var avatar = Avatar;
             SimulationManager.Instance.sceneRoot.avatars.Remove(avatar_id);
-            SimulationManager.Instance.sceneRoot.DestroyInCache(GO.gameObject);
+            SimulationManager.Instance.sceneRoot.DestroyInCache(avatar.gameObject);
             isDone = true;
         }
     }

@@ -8,11 +8,11 @@ namespace TDWInput {
       // Includes renderers on child objects.
       Renderer[] floorRenderers = floor.GetComponentsInChildren<Renderer>();
       foreach (Renderer floorRenderer in floorRenderers) {
-        // For each texture in the renderer, change the color
-        Material[] textures = floorRenderer.materials;
-        foreach (Material texture in textures) {
+        // For each material in the renderer, change the color
+        Material[] materials = floorRenderer.materials;
+        foreach (Material material in materials) {
           // Only affects shaders that have a _Color property.
-          texture.SetColor("_Color", color);
+          material.SetColor("_Color", color);
         }
       }
     }

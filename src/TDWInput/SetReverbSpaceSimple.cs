@@ -15,10 +15,10 @@ namespace TDWInput {
       var objVolumes = TDW.SimulationManager.Instance.sceneRoot
         .GetCachedObjects<TDW.CachedModel>()
         .Sum(co => ComputeVolume(new RotatedBounds(co.gameObject).Extents));
-      var spaceFilled = 1f - objVolumes / roomVolume;
-      // Maps the empty fraction onto -1..1. Example: objects filling 25% give spaceFilled 0.75 and
+      var spaceEmpty = 1f - objVolumes / roomVolume;
+      // Maps the empty fraction onto -1..1. Example: objects filling 25% give spaceEmpty 0.75 and
       // brightness 0.5.
-      reverbSpace.reverbBrightness = (2f * spaceFilled) - 1f;
+      reverbSpace.reverbBrightness = (2f * spaceEmpty) - 1f;
     }
 
     float ComputeVolume(Vector3 bounds)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEvent = TDWInput.StepPhysics;
 
 namespace TDW.Vehicles
 {
@@ -15,13 +14,13 @@ namespace TDW.Vehicles
         {
             vehicleController = GetComponentInChildren<EVP.VehicleController>();
             NetworkManager.onSimulatePhysics += vehicleController.DoUpdate;
-            UnityEvent.onStep += vehicleController.DoUpdate;
+            TDWInput.StepPhysics.onStep += vehicleController.DoUpdate;
         }
 
         void OnDestroy()
         {
             NetworkManager.onSimulatePhysics -= vehicleController.DoUpdate;
-            UnityEvent.onStep -= vehicleController.DoUpdate;
+            TDWInput.StepPhysics.onStep -= vehicleController.DoUpdate;
         }
     }
 }
