@@ -66,7 +66,7 @@ public struct RotatedBounds
         right = co.boundsPositions[3].position;
         front = co.boundsPositions[4].position;
         back = co.boundsPositions[5].position;
-        center = co.boundsPositions[6].position;
+        center = co.boundsPositions[CachedObjectBase.Points.CENTROID].position;
     }
 
     /// <summary>

@@ -112,14 +112,14 @@ public class FloorLightTests
         return GameObject.FindObjectsOfType<Wall>();
     }
 
-    /// <summary>
-    /// The prefab names of the walls (or the names given), sorted.
-    /// </summary>
     private static Material Mat(Component c)
     {
         return c.GetComponent<Renderer>().sharedMaterial;
     }
 
+    /// <summary>
+    /// The prefab names of the walls (or the names given), sorted.
+    /// </summary>
     private static string[] Names(string names = null)
     {
         return (names?.Split(' ') ?? Walls().Select(w => w.name.Replace("(Clone)", ""))).OrderBy(n => n).ToArray();
@@ -136,11 +136,11 @@ public class FloorLightTests
         Assert.Equal(Names("NE NW SE SW EW EW EW EW EW EW NS NS NS NS"), Names());
         Wall corner = Walls().Single(w => w.name == "NE(Clone)");
         Near(new Vector3(-2, 0, -1.5f), corner.transform.position);
-        Assert.All(Walls(), w => Assert.Equal(8, w.gameObject.layer));
+        Assert.All(Walls(), w => Assert.Equal(ProcGenSceneRoot.ROOM_ENVIRONMENT_LAYER, w.gameObject.layer));
         EnvData env = SimulationManager.Instance.sceneRoot.envData.Single();
         Assert.Equal(new Vector3(4, 2.85f, 3), env.bounds);
         GameObject floor = GameObject.FindGameObjectsWithTag("floor").Single();
-        Assert.Equal(8, floor.layer);
+        Assert.Equal(ProcGenSceneRoot.ROOM_ENVIRONMENT_LAYER, floor.layer);
         Bounds bounds = floor.GetComponent<MeshRenderer>().bounds;
         Near(Vector3.zero, bounds.center);
         Near(new Vector3(4, 0, 3), bounds.size);

@@ -29,7 +29,7 @@ namespace ProcGen {
         /// and its centre.
         /// </summary>
         private const float HEIGHT = 2.85f;
-        private const string PATH_DEFAULT_FLOOR_MAERIAL = "ProcGen/default_floor_material";
+        private const string PATH_DEFAULT_FLOOR_MATERIAL = "ProcGen/default_floor_material";
 
         private static Dictionary<int, GameObject> wallPrefabs;
         private static GameObject ceilingTilePrefab;
@@ -273,14 +273,14 @@ namespace ProcGen {
             floor.gameObject.GetOrAddComponent<MeshFilter>().mesh = floorPlane;
 
             if (defaultFloorMaterial == null)
-                defaultFloorMaterial = Resources.Load<Material>(PATH_DEFAULT_FLOOR_MAERIAL);
+                defaultFloorMaterial = Resources.Load<Material>(PATH_DEFAULT_FLOOR_MATERIAL);
             floor.material = defaultFloorMaterial;
 
             floor.gameObject.AddComponent<MeshCollider>();
             floor.name = "floor";
             // Layer 8 is also the layer ApplyForce's raycast ignores, so force rays pass through
             // room surfaces.
-            floor.gameObject.layer = 8;
+            floor.gameObject.layer = ProcGenSceneRoot.ROOM_ENVIRONMENT_LAYER;
             floor.tag = "floor";
             // The floor mesh is shifted by half the room size, so grid point (0,0) lands at
             // (-width/2, -length/2) and the room is centred on the origin.
@@ -376,7 +376,7 @@ namespace ProcGen {
                 obj.transform.position = GetCenterOffset(obj.transform.position);
                 walls.Add(new WallData(obj.GetComponent<Wall>(), p));
                 obj.transform.parent = wallsParent;
-                obj.layer = 8;
+                obj.layer = ProcGenSceneRoot.ROOM_ENVIRONMENT_LAYER;
             }
 
             // Set colliders

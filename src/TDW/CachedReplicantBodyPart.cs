@@ -9,7 +9,7 @@ namespace TDW
         /// <summary>
         /// The ReplicantCollisionListener is added fresh each time the constructor runs.
         /// </summary>
-        public CachedReplicantBodyPart(int replicantID, GameObject go, int id, bool listenForCollisions) : base(go, id, "humanoid")
+        public CachedReplicantBodyPart(int replicantID, GameObject go, int id, bool listenForCollisions) : base(go, id, CachedHumanoid.CATEGORY)
         {
             collisionListener = go.AddComponent<ReplicantCollisionListener>();
             collisionListener.Initialize(replicantID, listenForCollisions);

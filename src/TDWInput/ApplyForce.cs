@@ -14,7 +14,7 @@ namespace TDWInput {
 			Ray ray = new Ray(origin, (target - origin).normalized);
 			
 			// Inverts the mask so the ray hits every layer except 8, the room's layer.
-			int layerMask = 1 << 8;
+			int layerMask = 1 << TDW.ProcGenSceneRoot.ROOM_ENVIRONMENT_LAYER;
 			layerMask = ~layerMask;
 			
 			// Only a hit on a rigidbody gets pushed; the impulse points along the ray and is
