@@ -9,7 +9,7 @@ namespace TDW
 {
     public class CachedWheelchairReplicant : CachedReplicantBase
     {
-        public readonly TDW.Replicant.WheelchairReplicant wheelchairReplicant;
+        public readonly WheelchairReplicant wheelchairReplicant;
         public CachedWheelchairReplicant(GameObject go, int id) : base(go, id)
         {
             wheelchairReplicant = go.GetComponentInChildren<WheelchairReplicant>();

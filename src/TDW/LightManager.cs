@@ -46,7 +46,7 @@ namespace TDW
         }
 
         /// <summary>
-        /// Adds the amount to the light's intensity (a factor would be named so, as scale_factor is).
+        /// Adds the amount to the light's intensity.
         /// </summary>
         public void AdjustDirectionalLightIntensityBy(int index, float intensity)
         {

@@ -95,15 +95,15 @@ namespace TDW
             // plain CachedAvatar.
             if (avatar is SingleBodyAvatar)
             {
-                c = new CachedSingleBodyAvatar(avatar as AvatarBase, id, avatarID);
+                c = new CachedSingleBodyAvatar(avatar, id, avatarID);
             }
             else if (avatar is SimpleBodyAvatar)
             {
-                c = new CachedSimpleBodyAvatar(avatar as AvatarBase, id, avatarID);
+                c = new CachedSimpleBodyAvatar(avatar, id, avatarID);
             }
             else
             {
-                c = new CachedAvatar(avatar as AvatarBase, id, avatarID);
+                c = new CachedAvatar(avatar, id, avatarID);
             }
 
             CacheObject(c);

@@ -30,9 +30,8 @@ namespace TDWInput
             avatar.transform.rotation = TDW.Singleton<VRManager>.Instance.activeVRRig.head.rotation;
             foreach (var childTransform in avatar.transform.GetComponentsInChildren<Transform>())
             {
-                Component child = childTransform;
-                child.transform.localPosition = Vector3.zero;
-                Camera camera = child.GetComponent<Camera>();
+                childTransform.localPosition = Vector3.zero;
+                Camera camera = childTransform.GetComponent<Camera>();
                 if (camera != null)
                 {
                     camera.stereoTargetEye = StereoTargetEyeMask.None;

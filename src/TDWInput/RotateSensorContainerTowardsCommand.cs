@@ -38,7 +38,7 @@ namespace TDWInput
             // restoring the original. After that, only the clamped step is applied.
             var current = sensor.transform.rotation;
             sensor.transform.LookAt(use_centroid ? cachedObject.boundsPositions[CachedObjectBase.Points.CENTROID].position : cachedObject.go.transform.position);
-            var rotation = new Quaternion(sensor.transform.rotation.x, sensor.transform.rotation.y, sensor.transform.rotation.z, sensor.transform.rotation.w);
+            var rotation = sensor.transform.rotation;
 
             sensor.transform.rotation = current;
             return rotation;

@@ -10,7 +10,7 @@ namespace TDWInput
         public override void Do()
         {
             // Summing acts as a bitwise OR only when each flag appears once.
-            Avatar.SetPassMasks((int)pass_masks.Sum(p => (int)p));
+            Avatar.SetPassMasks(pass_masks.Sum(p => (int)p));
             isDone = true;
         }
     }

@@ -38,7 +38,7 @@ namespace TDW.NonPhysics
         {
             get
             {
-                return NonPhysicsObject<T, U>.objects.Count;
+                return objects.Count;
             }
         }
 
@@ -51,17 +51,17 @@ namespace TDW.NonPhysics
         {
             // Subscribe once per closed generic type, since each T has its own static fields. The
             // flag stops RemoveAll being added twice to the unload event.
-            if (!NonPhysicsObject<T, U>.initialized)
+            if (!initialized)
             {
-                Singleton<TDWScenesManager>.Instance.onEarlyUnloadScenes += NonPhysicsObject<T, U>.RemoveAll;
-                NonPhysicsObject<T, U>.initialized = true;
+                Singleton<TDWScenesManager>.Instance.onEarlyUnloadScenes += RemoveAll;
+                initialized = true;
             }
             // Reuses an existing T on the same GameObject rather than adding a second one.
             T obj = component.gameObject.GetOrAddComponent<T>();
             obj.component = component;
             // Dictionary.Add throws on a duplicate ID. The component is then already attached but
             // not tracked.
-            NonPhysicsObject<T, U>.objects.Add(id, obj);
+            objects.Add(id, obj);
             obj.transform.parent = SimulationManager.Instance.sceneRoot.transform;
         }
 
@@ -71,11 +71,11 @@ namespace TDW.NonPhysics
         /// <param name="id">The ID of the object.</param>
         public static T Get(int id)
         {
-            if (!NonPhysicsObject<T, U>.objects.ContainsKey(id))
+            if (!objects.ContainsKey(id))
             {
                 return default(T);
             }
-            return NonPhysicsObject<T, U>.objects[id];
+            return objects[id];
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace TDW.NonPhysics
         /// <returns>True if the object was found and destroyed.</returns>
         public static bool Remove(int id)
         {
-            if (!NonPhysicsObject<T, U>.objects.ContainsKey(id))
+            if (!objects.ContainsKey(id))
             {
                 // An unknown ID is logged and reported as false instead of throwing.
                 TDWInput.SendLogMessages.LogWarning("No non-physics object found with ID: " + id, typeof(T));
@@ -93,9 +93,9 @@ namespace TDW.NonPhysics
             }
             // PreDestroy runs before Destroy while the component and its material are still valid.
             // The entry is dropped after, so Get returns null from then on.
-            NonPhysicsObject<T, U>.objects[id].PreDestroy();
-            UnityEngine.Object.Destroy(NonPhysicsObject<T, U>.objects[id].gameObject);
-            NonPhysicsObject<T, U>.objects.Remove(id);
+            objects[id].PreDestroy();
+            UnityEngine.Object.Destroy(objects[id].gameObject);
+            objects.Remove(id);
             return true;
         }
 
@@ -106,16 +106,16 @@ namespace TDW.NonPhysics
         {
             // Copy the keys first, because Remove edits the dictionary and a live enumeration
             // would throw.
-            foreach (int k in (from o in NonPhysicsObject<T, U>.objects select o.Key).ToArray())
+            foreach (int k in (from o in objects select o.Key).ToArray())
             {
-                NonPhysicsObject<T, U>.Remove(k);
+                Remove(k);
             }
             // Unsubscribe and reset so the next Add after a scene unload subscribes again.
             // RemoveAll may be called when nothing was ever added.
-            if (NonPhysicsObject<T, U>.initialized)
+            if (initialized)
             {
-                Singleton<TDWScenesManager>.Instance.onEarlyUnloadScenes -= NonPhysicsObject<T, U>.RemoveAll;
-                NonPhysicsObject<T, U>.initialized = false;
+                Singleton<TDWScenesManager>.Instance.onEarlyUnloadScenes -= RemoveAll;
+                initialized = false;
             }
         }
 

@@ -17,7 +17,7 @@ namespace TDW.VR
 
         ///<summary>All physic hand models</summary>
         [HideInInspector]
-        public Leap.Unity.Interaction.PhysicsHands.PhysicsHand[] physicsHands;
+        public PhysicsHand[] physicsHands;
 
         /// <summary>The physic hand provider. Use this to check for grasping with ==IsGraspingObject==.</summary>
         PhysicsProvider physicsProvider;
